@@ -1,0 +1,20 @@
+namespace MetroIntelGenericUIFramework.Common
+{
+    /// <summary>
+    /// Buttons a message box shows. Ok, MessageBoxButton_OK, OKCANCEL and YESNO are aliases with the
+    /// same values as OK, OKCancel and YesNo.
+    /// </summary>
+    public enum GfxMessageBoxButton
+    {
+        OK,
+        OKCancel,
+        YesNo,
+        YesNoCancel,
+        YesNoYestoAllNoToAll,
+        CustomUnzip,
+        Ok = OK,
+        MessageBoxButton_OK = OK,
+        OKCANCEL = OKCancel,
+        YESNO = YesNo
+    }
+}
