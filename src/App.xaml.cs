@@ -4,12 +4,10 @@ using GfxUI.HelperClasses;
 using GfxUI.CustomControls;
 using System.Threading;
 using System.Diagnostics;
-using GfxUI.Theme;
 using System.ComponentModel;
 using MetroIntelGenericUIFramework.Common;
 using System.Windows.Markup;
 using System.Windows.Threading;
-using GfxUI.ViewModels;
 
 namespace GfxUI
 {

@@ -8,11 +8,8 @@ using MetroIntelGenericUIFramework.Common;
 using GfxUI.CustomControls;
 using igfxDHNLib;
 using Microsoft.Win32;
-using GfxUI.OverClocking;
 using System.IO.Packaging;
 using Microsoft.VisualBasic.Logging;
-using Windows.UI.Xaml.Media.Imaging;
-using GfxUI.MetroInterface;
 
 
 namespace GfxUI

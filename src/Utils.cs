@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using IgfxDH;
-using IgfxLHM;
+using static IgfxLHM;
 using System.Globalization;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
@@ -84,6 +83,9 @@ namespace GfxUI
         public const int COLLAGE_OPERATION_ENABLE = 2;
         public const int COLLAGE_OPERATION_DISABLE = 3;
         public const int MAX_LOAD_STRING_CACHE_SIZE = 100;
+
+        // Language identifier (LCID) of English (United States).
+        public const uint ENU_LANG_ID = 1033;
 
         public static bool bShowExceptoin = true;
         private static bool _isWindowsTorAboveInitialized = false;

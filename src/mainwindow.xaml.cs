@@ -7,7 +7,6 @@ using GfxUI.DataHandler;
 using GfxUI.Display;
 using GfxUI.Media;
 using GfxUI.Power;
-using GfxUI.Resources;
 using GfxUI.ThreeDPage;
 using System.Windows.Interop;
 using GfxUI.Gaming;
@@ -1410,7 +1409,7 @@ namespace GfxUI
         {
             // In hybrid mode on the display page, cancel does nothing. This dereferences the
             // display page instance before the null checks that follow.
-            if (Utils.IsHybridMode((int)Utils.DisplayMainPageInstance()._selectedConfig.systemTopology.dwOpMode)
+            if (Utils.IsHybridMode(Utils.DisplayMainPageInstance()._selectedConfig.systemTopology.dwOpMode)
                 && (displayMainPage != null)
                 && (currentPage == displayMainPage))
                 return;

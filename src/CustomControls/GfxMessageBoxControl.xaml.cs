@@ -288,10 +288,14 @@ namespace GfxUI.CustomControls
         /// <param name="inputLabelText">The text to be displayed in Label.</param>
         /// <returns>Returns the result of the button the user pressed.</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "We need to catch generic exception.")]
-        public static GfxMessageBoxResult ShowDialogMe(FrameworkElement owner, WindowStartupLocation loc, string messageBoxText, string caption, GfxMessageBoxImage img, GfxMessageBoxButton button, List<string> buttontitle, bool timerOn, int seconds, string inputLabelText)
+        public static GfxMessageBoxResult ShowDialogMe(FrameworkElement owner, WindowStartupLocation loc, string messageBoxText, string caption, GfxMessageBoxImage img, GfxMessageBoxButton button, List<string> buttontitle = null, bool timerOn = false, int seconds = 0, string inputLabelText = "")
         {
-            // Empty text, caption or title list returns None without showing a window; a null
-            // buttontitle throws here.
+            // Without a title list, the buttons get their plain titles.
+            if (buttontitle == null)
+            {
+                buttontitle = DefaultButtonTitles(button);
+            }
+            // Empty text, caption or title list returns None without showing a window.
             if (string.IsNullOrEmpty(messageBoxText) || string.IsNullOrEmpty(caption) || buttontitle.Count == 0)
             {
                 return GfxMessageBoxResult.None;
@@ -303,6 +307,23 @@ namespace GfxUI.CustomControls
 
             // Read after the modal loop ends, so it holds the choice or Cancel from the countdown.
             return ucIML.mSelectedOption;
+        }
+
+        private static List<string> DefaultButtonTitles(GfxMessageBoxButton button)
+        {
+            switch (button)
+            {
+                case GfxMessageBoxButton.OK:
+                    return new List<string> { Utils.LoadResource("OK") };
+                case GfxMessageBoxButton.OKCancel:
+                    return new List<string> { Utils.LoadResource("OK"), Utils.LoadResource("Cancel") };
+                case GfxMessageBoxButton.YesNo:
+                    return new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No") };
+                case GfxMessageBoxButton.YesNoCancel:
+                    return new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No"), Utils.LoadResource("Cancel") };
+                default:
+                    return new List<string>();
+            }
         }
 
         /// <summary>
@@ -530,7 +551,7 @@ namespace GfxUI.CustomControls
                         //Work around the unknown child types 
                         child.SetValue(FrameworkElement.LayoutTransformProperty, st);
 
-                        this.FontSize = GfxUI.Converters.FontSizeCalculator.GetDynamicFontSize(scaleX, DefaultTextFontSize.MinFont, DefaultTextFontSize.MaxFont);
+                        this.FontSize = GfxUI.Converters.FontSizeCalculator.GetDynamicFontSize(scaleX, GfxUI.Converters.DefaultTextFontSize.MinFont, GfxUI.Converters.DefaultTextFontSize.MaxFont);
                     }
                     else
                     {

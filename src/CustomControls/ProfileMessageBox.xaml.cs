@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using GfxUI.DataHandler;
-using GfxUI.ProcessHandler;
 using MessageBox = GfxUI.CustomControls.GfxMessageBoxControl;
 using MessageBoxButton = MetroIntelGenericUIFramework.Common.GfxMessageBoxButton;
 using MessageBoxImage = MetroIntelGenericUIFramework.Common.GfxMessageBoxImage;
@@ -58,7 +57,7 @@ namespace GfxUI.CustomControls
             // before it.
             MsgBoxTitle.Text = Settings.GetAppName();
 
-            if (GfxUI.CustomControls.Utils.IsRTL())
+            if (GfxUI.Utils.IsRTL())
             {
                 FlowDirection = FlowDirection.RightToLeft;
                 MsgBoxTitle.FlowDirection = FlowDirection.RightToLeft;

@@ -75,7 +75,7 @@ namespace GfxUI.CustomControls
             _mBRenameCtrl = bRenameCtrl;
             MsgBoxTitle.Text = Settings.GetAppName();
             this.Title = Settings.GetAppName();
-            if (GfxUI.CustomControls.Utils.IsRTL())
+            if (GfxUI.Utils.IsRTL())
             {                
                 FlowDirection = FlowDirection.RightToLeft;
                 MsgBoxTitle.FlowDirection = FlowDirection.RightToLeft;

@@ -141,7 +141,7 @@ namespace GfxUI.DataHandler
                         setParams.Leaves[i].ulParentBranchIndex = DisplayList[i].parentIndex;
                         setParams.Leaves[i].bActiveDisplay = Convert.ToInt32(DisplayList[i].bActiveDisplay);
                         setParams.Leaves[i].bOSAwareDisplay = Convert.ToInt32(DisplayList[i].bOSAwareDisplay);
-                        setParams.Leaves[i].eLeafType = DisplayList[i].displayType;
+                        setParams.Leaves[i].eLeafType = (igfxDHNLib.CUI_DP_LEAF_TYPE)DisplayList[i].displayType;
 
                         setParams.Leaves[i].RelativeAddress.ucTotalLinkCount = DisplayList[i].rad.ucTotalLinkCount;
                         setParams.Leaves[i].RelativeAddress.ucAddress = new byte[DisplayList[i].rad.ucAddress.Length];
@@ -179,7 +179,7 @@ namespace GfxUI.DataHandler
             leaf.parentIndex = comLeaf.ulParentBranchIndex;
             leaf.bActiveDisplay = Convert.ToBoolean(comLeaf.bActiveDisplay);
             leaf.bOSAwareDisplay = Convert.ToBoolean(comLeaf.bOSAwareDisplay);
-            leaf.displayType = comLeaf.eLeafType;
+            leaf.displayType = (DPLeafDevice.DisplayType)comLeaf.eLeafType;
             leaf.rad.ucTotalLinkCount = comLeaf.RelativeAddress.ucTotalLinkCount;
             leaf.rad.ucAddress = new byte[comLeaf.RelativeAddress.ucAddress.Length];
             leaf.bHasInternalBridge = Convert.ToBoolean(comLeaf.bHasInBuiltBranch);
@@ -201,7 +201,7 @@ namespace GfxUI.DataHandler
                 comLeaf.bActiveDisplay = Convert.ToInt32(leaf.bActiveDisplay);
                 comLeaf.bOSAwareDisplay = Convert.ToInt32(leaf.bOSAwareDisplay);
                 comLeaf.bHasInBuiltBranch = Convert.ToInt32(leaf.bHasInternalBridge);
-                comLeaf.eLeafType = leaf.displayType;
+                comLeaf.eLeafType = (igfxDHNLib.CUI_DP_LEAF_TYPE)leaf.displayType;
 
                 comLeaf.RelativeAddress = new igfxDHNLib.DP_RELATIVE_ADDRESS();
                 comLeaf.RelativeAddress.ucTotalLinkCount = leaf.rad.ucTotalLinkCount;

@@ -4,10 +4,9 @@ using System.Diagnostics;
 using System.Text;
 using System.Runtime.InteropServices;
 using igfxDHNLib;
-using HelperClasses;
 using System.IO;
 using Microsoft.Win32;
-using GfxUI.HelperClasses.Win32API;
+using static GfxUI.HelperClasses.Win32API;
 using MetroIntelGenericUIFramework;
 using System.Windows.Forms;
 using System.Management;
@@ -26,6 +25,10 @@ namespace GfxUI.DataHandler
         const string AppsPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths";
         const string GamesPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\GameUX";
         const string str3DSteam = @"Software\Intel\Display\igfxcui\SteamApps";
+
+        // Language identifiers (LCID) of English (United States) and Arabic (Saudi Arabia).
+        public const uint LANG_ENU = 1033;
+        public const uint LANG_ARA = 1025;
 
         #region PublicMethods
 

@@ -116,6 +116,14 @@ namespace GfxUI.DataHandler
             profileData.DisplayInfo.ColorInfo = cuiColorInfo.Device;  
         }
 
+        /// <summary>
+        /// Records the chosen colour option (all colours or one channel) for the current display.
+        /// </summary>
+        public void UpdateSelectedColorOptionMap(int colorOption)
+        {
+            SelectedColorMap[GetDeviceID()] = colorOption;
+        }
+
         public int GetColorSelection()
         {
            if (SelectedColorMap.ContainsKey(GetDeviceID()))

@@ -398,7 +398,7 @@ namespace GfxUI.DataHandler
             {
                 // The operation code must be set before the call, since the same struct carries
                 // get, validate and set requests.
-                collageConfig.dwCollageOp = (uint)igfxDH.CollageOperation.GET_COLLAGE_CONFIGURATION_OP;
+                collageConfig.dwCollageOp = (uint)Utils.COLLAGE_OPERATION_GET;
                 uint ret = IgfxDH.DataHandler.get_CollageConfiguration(ref collageConfig);
             }
             catch (System.Exception e)
@@ -411,7 +411,7 @@ namespace GfxUI.DataHandler
         {
             try
             {
-                collageConfig.dwCollageOp = (uint)igfxDH.CollageOperation.VALIDATE_COLLAGE_CONFIGURATION_OP;
+                collageConfig.dwCollageOp = (uint)Utils.COLLAGE_OPERATION_VALIDATE;
                 IgfxDH.DataHandler.set_CollageConfiguration(ref collageConfig, 0);
             }
             catch (System.Exception e)
@@ -1179,7 +1179,7 @@ namespace GfxUI.DataHandler
                 catch (System.Exception e)
                 {
                     // A thrown call is reported through ErrorInfo, not by an exception.
-                    aviInfoFrame.ErrorInfo.bErrorOccured = (uint)igfxDH.ErrorStatus.ERROR_OCCURED;
+                    aviInfoFrame.ErrorInfo.bErrorOccured = 1;
                 }
 
             }

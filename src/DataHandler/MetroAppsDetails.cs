@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Win32;
-using GfxUI.GeneralView;
 using System.Text.RegularExpressions;
 
 namespace GfxUI.DataHandler

@@ -379,7 +379,7 @@ namespace GfxUI.Display
             identifyButton.Content = identifyButtonString;
 
             /*Set tool tip content for Arrange displays label*/
-            CustomControls.ToolTipManager.SetToolTip(this.lblArrangeDisplays, this.arrangeDisplaysDescString);
+            MetroIntelGenericUIFramework.CustomControls.ToolTipManager.SetToolTip(this.lblArrangeDisplays, this.arrangeDisplaysDescString);
 
             //Initialize collage layout controls
             for (int i = 0; i < (int)GfxDisplayCollageModes.NumberOfDevicesForExtended; i++)

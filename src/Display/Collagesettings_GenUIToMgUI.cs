@@ -16,10 +16,10 @@ using System.Windows.Media.Effects;
 using igfxDHNLib;
 using igfxLHMLib;
 using GfxUI.Display;
-using CustomControls = MetroIntelGenericUIFramework.CustomControls;
 
 namespace GfxUI.Display
 {
+    using CustomControls = MetroIntelGenericUIFramework.CustomControls;
     public partial class Collagesettings
     {
         /// <summary>
@@ -1111,7 +1111,7 @@ namespace GfxUI.Display
                 this.ButtonBezelVerDecr.Visibility = Visibility.Collapsed;
                 this.ButtonBezelVerIncr.Visibility = Visibility.Collapsed;
 
-                if ((UInt32)Utils.GfxHorizontalCollageConfig.GfxHorizontalCollageLayoutMaxMonitors < _displayMainPageInstance._selectedConfig.systemTopology.dwNumOfPaths)
+                if ((UInt32)GfxHorizontalCollageConfig.GfxHorizontalCollageLayoutMaxMonitors < _displayMainPageInstance._selectedConfig.systemTopology.dwNumOfPaths)
                 {
                     Grid.SetRow(this.BezelBox1Grid, 3);
                     Grid.SetColumn(this.BezelBox1Grid, 0);
@@ -1132,7 +1132,7 @@ namespace GfxUI.Display
                 this.ButtonBezelHorIncr.Visibility = Visibility.Collapsed;
                 this.ButtonBezelVerDecr.Visibility = Visibility.Visible;
                 this.ButtonBezelVerIncr.Visibility = Visibility.Visible;
-                if ((UInt32)Utils.GfxVerticalCollageConfig.GfxVerticalCollageLayoutMaxMonitors < _displayMainPageInstance._selectedConfig.systemTopology.dwNumOfPaths)
+                if ((UInt32)GfxVerticalCollageConfig.GfxVerticalCollageLayoutMaxMonitors < _displayMainPageInstance._selectedConfig.systemTopology.dwNumOfPaths)
                 {
                     Grid.SetRow(this.BezelBox1Grid, 0);
                     Grid.SetColumn(this.BezelBox1Grid, 0);

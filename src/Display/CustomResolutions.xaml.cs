@@ -9,12 +9,10 @@ using System.Windows.Input;
 using System.Threading;
 using igfxDHNLib;
 using GfxUI.DataHandler;
-using DataHandlerAccess;
 using Resources;
 using GfxUI.CustomControls;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.UserControls;
-using MetroIntelGenericUIFramework.Common.Utils;
 
 namespace GfxUI.Display
 {

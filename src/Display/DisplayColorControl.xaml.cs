@@ -10,7 +10,6 @@ using igfxDHNLib;
 using igfxLHMLib;
 using Resources;
 using GfxUI.CustomControls;
-using GfxUtils;
 using System.Diagnostics;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.CustomControls;
@@ -55,7 +54,7 @@ namespace GfxUI.Display
         /// <summary>
         /// Callback function to notify display settings window of selection change event
         /// </summary>
-        public SelectionChangedDelegate ColorDepthSelectionChangedCallBack;
+        public GfxUtils.SelectionChangedDelegate ColorDepthSelectionChangedCallBack;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="DisplayColorControl"/> class.
@@ -126,7 +125,7 @@ namespace GfxUI.Display
             // The preview list starts on the first sample, and previewImageChanged treats index 0
             // and index 1 as the two known pictures. The sample list must keep exactly these two
             // entries in this order.
-            previewImageList.Init(null, previewImageListItems, previewImageListItems.Count, previewImageListItems[0], new Utils.MouseDownDelegate(previewImageChanged));
+            previewImageList.Init(null, previewImageListItems, previewImageListItems.Count, previewImageListItems[0], previewImageChanged);
             previewImageList.ResizeToColumnWidth();
         }
         public void InitializeColorControls()
@@ -429,7 +428,7 @@ namespace GfxUI.Display
                 // The enabled state maps to the first list entry ("Enable") and the disabled state
                 // to the second. SelChangedLACE relies on the same order.
                 string selectedLaceOption = (displayLACE.bIsLACEEnabled == 1) ? laceList[0] : laceList[1];
-                laceControl.Init(Utils.LoadResource("ColorDLACE"), laceList, 2, selectedLaceOption, new Utils.MouseDownDelegate(SelChangedLACE));
+                laceControl.Init(Utils.LoadResource("ColorDLACE"), laceList, 2, selectedLaceOption, SelChangedLACE);
                 String expAlgoToolTip = Utils.LoadResource("TT_Display_ColorEnhance_DLACE_CheckBox") +
                     Utils.LoadResource("TT_Display_ColorEnhance_DLACE_CheckBox_2") +
                     Utils.LoadResource("OffDisableMsg");
@@ -570,7 +569,7 @@ namespace GfxUI.Display
                 {
                     // The empty string leaves nothing selected at Init. The real selection is made
                     // by the Select call once the tooltip and width are set.
-                    colorimetryControl.Init(Utils.LoadResource("DisplayxvYCC"), this.colorimetryItemsList, 3, "", new Utils.MouseDownDelegate(ColorimetryChanged));
+                    colorimetryControl.Init(Utils.LoadResource("DisplayxvYCC"), this.colorimetryItemsList, 3, "", ColorimetryChanged);
                     String xvYccToolTip = Utils.LoadResource("TT_Display_ColorEnhance_XVYCC_Gamut_CheckBox") + Utils.LoadResource("TT_Display_ColorEnhance_XVYCC_Info") + Utils.LoadResource("OffDisableMsg");
                     MetroIntelGenericUIFramework.CustomControls.ToolTipManager.SetToolTip(this.colorimetryControl, xvYccToolTip);
                     colorimetryControl.ResizeToColumnWidth();
@@ -579,7 +578,7 @@ namespace GfxUI.Display
                 }
                 else if (_CUI_COLORIMETRY_TYPE.CUI_COLORIMETRY_YCBCR == colorimetry.eColorimetry && !Utils.LoadResource("DisplayYCbCr").Equals(""))
                 {
-                    colorimetryControl.Init(Utils.LoadResource("DisplayYCbCr"), this.colorimetryItemsList, 3, "", new Utils.MouseDownDelegate(ColorimetryChanged));
+                    colorimetryControl.Init(Utils.LoadResource("DisplayYCbCr"), this.colorimetryItemsList, 3, "", ColorimetryChanged);
                     String yccBCrToolTip = Utils.LoadResource("TT_Display_ColorEnhance_YCbCr_Gamut_CheckBox") + Utils.LoadResource("TT_Display_ColorEnhance_YCbCr_Info") + Utils.LoadResource("OffDisableMsg");
                     MetroIntelGenericUIFramework.CustomControls.ToolTipManager.SetToolTip(this.colorimetryControl, yccBCrToolTip);
                     colorimetryControl.ResizeToColumnWidth();
@@ -644,7 +643,7 @@ namespace GfxUI.Display
                 string toolTip = Utils.LoadResource("TT_Display_ColorEnhance_CA_CheckBox") + Utils.LoadResource("OffDisableMsg");
                 // Init starts with nothing selected. The Select call fires NarrowGamutChanged,
                 // which mNarrowGamutInit suppresses.
-                narrowGamutControl.Init(narrowGamutHeading, this.narrowGamutList, 3, "", new Utils.MouseDownDelegate(NarrowGamutChanged));                
+                narrowGamutControl.Init(narrowGamutHeading, this.narrowGamutList, 3, "", NarrowGamutChanged);                
                 narrowGamutControl.ResizeToColumnWidth();
                 MetroIntelGenericUIFramework.CustomControls.ToolTipManager.SetToolTip(this.narrowGamutControl, toolTip);
                 narrowGamutControl.Select((1 == narrowGamut.bIsNGEnabled) ? Utils.LoadResource("Enable") : Utils.LoadResource("Disable"));

@@ -1,6 +1,4 @@
-using Gfx.CCUIHelper;
 using GfxUI.CustomControls;
-using GfxUI.Display.DataHelpers;
 using igfxDHNLib;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.ViewModels;
@@ -47,8 +45,8 @@ namespace GfxUI.Display
             scrollViewer.PanningMode = PanningMode.Both;
             scrollViewer.ManipulationBoundaryFeedback += OnManipulationBoundaryFeedbackEvent;
 
-            Apphub_Tile.Source = GfxUI.Resources.GfxImages.GetImageSource("Apphub_Tile");
-            ContentImage.Source = GfxUI.Resources.GfxImages.GetImageSource("preview_display_360x360_0");
+            Apphub_Tile.Source = global::Resources.GfxImages.GetImageSource("Apphub_Tile");
+            ContentImage.Source = global::Resources.GfxImages.GetImageSource("preview_display_360x360_0");
             stackGeneralSettings.Visibility = Visibility.Visible;
 
             //Resolution
@@ -341,19 +339,19 @@ namespace GfxUI.Display
                 {
                     case 0:
                         previewRotation = 0;
-                        ContentImage.Source = GfxUI.Resources.GfxImages.GetImageSource("preview_display_360x360_0");
+                        ContentImage.Source = global::Resources.GfxImages.GetImageSource("preview_display_360x360_0");
                         break;
                     case 1:
                         previewRotation = 1;
-                        ContentImage.Source = GfxUI.Resources.GfxImages.GetImageSource("preview_display_360x360_90");
+                        ContentImage.Source = global::Resources.GfxImages.GetImageSource("preview_display_360x360_90");
                         break;
                     case 2:
                         previewRotation = 2;
-                        ContentImage.Source = GfxUI.Resources.GfxImages.GetImageSource("preview_display_360x360_180");
+                        ContentImage.Source = global::Resources.GfxImages.GetImageSource("preview_display_360x360_180");
                         break;
                     case 3:
                         previewRotation = 3;
-                        ContentImage.Source = GfxUI.Resources.GfxImages.GetImageSource("preview_display_360x360_270");
+                        ContentImage.Source = global::Resources.GfxImages.GetImageSource("preview_display_360x360_270");
                         break;
                 }
             }

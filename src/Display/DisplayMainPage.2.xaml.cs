@@ -11,7 +11,6 @@ using Windows.ApplicationModel.Resources;
 using Windows.Data.Xml.Dom;
 using Windows.UI.Notifications;
 using GfxUI.DataHandler;
-using GfxUI.GfxAdvancedOptions;
 using MetroIntelGenericUIFramework.UserControls;
 using Microsoft.Win32;
 
@@ -288,7 +287,7 @@ namespace GfxUI.Display
             //We need to get both color and topolgy info even if present in user profile.
             //If not present in selected profile(including the invalid case),
             //we will read from cached user settings and show in the UI that this can't be modified.
-            Profiles.GetProfileData(strProfileName, ref profileData);
+            DataHandler.Profiles.GetProfileData(strProfileName, ref profileData);
             // Any feature missing from a user or preset profile is filled from current settings,
             // so the UI always receives both topology and colour data.
             bool topologyPresentInProfile = ProfileUtils.IsFeatureDataPresentInProfile(ref profileData, (UInt32)_CUI_PROFILE_FEATURE_BIT_ID.DISPLAY_TOPOLOGY);
@@ -296,7 +295,7 @@ namespace GfxUI.Display
             if (!ProfileUtils.IsCurrentSettings(strProfileName) && (!topologyPresentInProfile || !colorPresentInProfile))
             {
                 _CUI_PROFILE_DATA currentSettings = new _CUI_PROFILE_DATA();
-                Profiles.GetProfileData(ProfileUtils.CurrentSettingsName, ref currentSettings);
+                DataHandler.Profiles.GetProfileData(ProfileUtils.CurrentSettingsName, ref currentSettings);
                 if (!topologyPresentInProfile)
                 {
                     Utils.CloneTopology(currentSettings.DisplayInfo.Topology, ref profileData.DisplayInfo.Topology);

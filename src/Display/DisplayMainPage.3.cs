@@ -1,7 +1,5 @@
-using IgfxDH;
 using igfxDHNLib;
 using GfxUI.DataHandler;
-using MetroIntelGenericUIFramework.Controls;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.ViewModels;
 using System;
@@ -11,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
 using System.Globalization;
-using GfxUI.DataHandler.State;
 using System.Windows.Controls.Primitives;
 
 namespace GfxUI.Display

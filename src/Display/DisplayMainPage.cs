@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GfxUI.Navigation;
 using MetroIntelGenericUIFramework;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.UserControls;
@@ -9,7 +8,6 @@ using GfxUI.DataHandler;
 using GfxUI.CustomControls;
 using Resources;
 using igfxDHNLib;
-using MetroIntelGenericUIFramework.Common.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -205,16 +203,6 @@ namespace GfxUI.Display
 
         private bool bInternalUpdate = false;
 
-        #region MainMenu
-        internal MetroIntelGenericUIFramework.UserControls.IntelHeader headergrid;
-        internal System.Windows.Controls.Grid menuListControls;
-        internal System.Windows.Controls.Image landscapeNavEffect;
-        internal MetroIntelGenericUIFramework.UserControls.MenuListControl displayMenuList;
-        internal System.Windows.Controls.Grid contentGrid;
-        internal MetroIntelGenericUIFramework.UserControls.AppBar appBar;
-
-
-        #endregion
 
         #endregion
 

@@ -1,11 +1,8 @@
-using Common;
 using GfxUI.DataHandler;
-using GfxUI.Settings;
 using igfxDHNLib;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.UserControls;
-using PersistenceHandler;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -395,7 +392,7 @@ namespace GfxUI.Display
                         Utils.LoadResource("HDMIPAR169"),
                         };
                         DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIPAR.Init(Utils.LoadResource("HDMIPAR"), DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.PARList, 2, "",
-                          new Utils.MouseDownDelegate(DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged));
+                          DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged);
                         // dwAspectRatio is 1 for 4:3 and 2 for 16:9 (see
                         // PARSelectionChangedCallBack), so subtracting 1 gives the list index; a
                         // value of 0 would give -1.
@@ -409,7 +406,7 @@ namespace GfxUI.Display
                         Utils.LoadResource("HDMIPAR43")
                         };
                         DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIPAR.Init(Utils.LoadResource("HDMIPAR"), DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.PARList, 1, "",
-                          new Utils.MouseDownDelegate(DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged));
+                          DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged);
                         DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIPAR.Select(Utils.LoadResource("HDMIPAR43"));
                     }
                     else if ((uint)ASPECT_RATIO_SUPPORT.CUI_HDMI_ASPECT_RATIO_16_9 == (3 & _advancedHDMISettings[DisplaySelectedIndex].dwSupportedAspectRatios))
@@ -420,7 +417,7 @@ namespace GfxUI.Display
                         Utils.LoadResource("HDMIPAR169")
                         };
                         DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIPAR.Init(Utils.LoadResource("HDMIPAR"), DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.PARList, 1, "",
-                          new Utils.MouseDownDelegate(DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged));
+                          DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.HDMI_PAR_SelectionChanged);
                         DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIPAR.Select(Utils.LoadResource("HDMIPAR169"));
                     }
                 }
@@ -576,7 +573,7 @@ namespace GfxUI.Display
             int currentIndex = Utils.GetDisplayIndexInCurrentConfig(_selectedConfig.systemTopology.pathInfo[displayIndex].dwTargetId, _currentConfig);
             // Custom scaling is sent only for a display that is in the current config and whose
             // current compensation is custom.
-            if (-1 != currentIndex && CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == _currentConfig.systemTopology.pathInfo[currentIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation)//only if Custom-aspect-ratio is supported.
+            if (-1 != currentIndex && (ushort)CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == _currentConfig.systemTopology.pathInfo[currentIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation)//only if Custom-aspect-ratio is supported.
             {
                 _CUI_ASPECT_OPTIONS AspectOptions = new _CUI_ASPECT_OPTIONS();
                 AspectOptions.customScalingX.dwCustomActionCurrent = customX;
@@ -611,7 +608,7 @@ namespace GfxUI.Display
             // the slider handlers compare against this display's values.
             _selectedConfig.systemTopology.pathInfo[DisplaySelectedIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation = Utils.GetScalingValue(selected_Aspect_Ratio);
             /* If the scaling Selected is custom scaling then set the min and max values to the silder and update the slider */
-            if (CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == Utils.GetScalingValue(selected_Aspect_Ratio))
+            if ((ushort)CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == Utils.GetScalingValue(selected_Aspect_Ratio))
             {
                 /* Horizantal Aspect Ratio */
                 IntelSlider hzSlider = DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.hzSlider;
@@ -632,7 +629,7 @@ namespace GfxUI.Display
 
             // Override scaling is hidden for custom scaling, for compensation value 64, and when
             // only one GPU scaling mode is supported.
-            if (CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == _selectedConfig.systemTopology.pathInfo[DisplaySelectedIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation ||
+            if ((ushort)CUI_ASPECT_RATIO_CAPS.CUI_CUSTOM_ASPECT_RATIO_SUPPORTED == _selectedConfig.systemTopology.pathInfo[DisplaySelectedIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation ||
                 64 == _selectedConfig.systemTopology.pathInfo[DisplaySelectedIndex].modeInfo.systemCompensation.stCurrentCompensation.wCompensation || isOnlyOneGPUScalingSupported)
             {
                 DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.OverrideScalingCheckBox.Visibility = Visibility.Collapsed; //hide.

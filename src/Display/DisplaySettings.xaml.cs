@@ -10,14 +10,12 @@ using System.Windows.Threading;
 using igfxDHNLib;
 using igfxLHMLib;
 using MetroIntelGenericUIFramework.UserControls;
-using GfxCentennialN;
 using GfxUI.DataHandler;
 using Windows.UI.Notifications;
 using MetroIntelGenericUIFramework.Common;
 using GfxUI.CustomControls;
 using System.Windows.Automation;
 using System.Threading;
-using GfxUI.DeviceMgmt;
 
 namespace GfxUI.Display
 {

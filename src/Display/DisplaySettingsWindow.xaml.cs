@@ -2,12 +2,10 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Controls;
-using Descriptions;
 using Resources;
 using GfxUI;
 using igfxDHNLib;
 using igfxLHMLib;
-using igfxDHNLib.Igdgmdi_Schema;
 
 namespace GfxUI.Display
 {

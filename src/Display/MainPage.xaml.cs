@@ -14,16 +14,13 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using GfxUI.CustomControls;
 using GfxUI.DataHandler;
-using GfxUI.Display.Controls;
 using igfxDHNLib;
 using MetroIntelGenericUIFramework;
 using MetroIntelGenericUIFramework.Common;
-using MetroIntelGenericUIFramework.Common.Converters;
 using MetroIntelGenericUIFramework.Common.Delegates;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.UserControls;
 using Microsoft.Win32;
-using Utilities;
 using Debug = System.Diagnostics.Debug;
 using Image = System.Drawing.Image;
 using Screen = System.Windows.Forms.Screen;
@@ -318,7 +315,7 @@ namespace GfxUI.Display
                 if (Utils.IsHybridMode(_currentConfig.systemTopology.dwOpMode) && !Utils.IsHybridMode(_selectedConfig.systemTopology.dwOpMode))
                 {
                     MessageText = Utils.LoadResource("ApplyButtonConfirmationMessage1");
-                    gfxMessageBoxButton = GfxMessageBoxButton.Ok;
+                    gfxMessageBoxButton = GfxMessageBoxButton.OK;
                     buttonList = new List<String> { Utils.LoadResource("OK") };
                     isCheckBoxVisible = false;
                 }
@@ -349,7 +346,7 @@ namespace GfxUI.Display
                 // reverts the change.
                 GfxMessageBoxResult returnResult = GfxMessageBoxControl.ShowDialogMe(this, WindowStartupLocation.CenterOwner, MessageText, sTitle, GfxMessageBoxImage.Information, gfxMessageBoxButton, buttonList, isCheckBoxVisible, 15, secondsString);
                 // Acceptance is Yes, OK, or a timeout when the dialog has only an OK button.
-                if ((GfxMessageBoxResult.Yes == returnResult) || (returnResult == GfxMessageBoxResult.OK) || ((GfxMessageBoxResult.Timeout == returnResult) && (gfxMessageBoxButton == GfxMessageBoxButton.Ok)))
+                if ((GfxMessageBoxResult.Yes == returnResult) || (returnResult == GfxMessageBoxResult.OK) || ((GfxMessageBoxResult.Timeout == returnResult) && (gfxMessageBoxButton == GfxMessageBoxButton.OK)))
 
                 {
                     // On acceptance the backups are refreshed, so a later Cancel returns to these

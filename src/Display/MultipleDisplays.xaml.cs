@@ -14,7 +14,7 @@ namespace GfxUI.Display
     using MetroIntelGenericUIFramework.Common;
     using MetroIntelGenericUIFramework.CustomControls;
     using MetroIntelGenericUIFramework.ViewModels;
-    using MetroIntelGenericUIFramework.Common.Utils;
+    using Utils = GfxUI.Utils;
 
     /// <summary>
     /// Interaction logic for MultipleDisplays.xaml

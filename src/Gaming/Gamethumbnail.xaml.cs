@@ -13,8 +13,6 @@ using GfxUI.CustomControls;
 using GfxUI.DataHandler;
 using System.Windows.Threading;
 using Resources;
-using GfxUI.OverClocking;
-using GfxUI.MetroInterface;
 using igfxDHNLib;
 using MetroIntelGenericUIFramework.Common;
 

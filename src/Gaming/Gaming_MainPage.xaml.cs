@@ -7,14 +7,9 @@ namespace GfxUI.Gaming
     using System.Windows.Documents;
     using System.Windows.Media;
     using System.Windows.Threading;
-    using GfxUI.Common.Constants;
     using GfxUI.CustomControls;
     using GfxUI.DataHandler;
     using GfxUI.HelperClasses;
-    using GfxUI.HelperClasses.CyclicRefresh;
-    using GfxUI.HelperClasses.Win32API;
-    using GfxUI.IGCC;
-    using Intel.Graphics.Dch.UI.Helper;
     using MetroIntelGenericUIFramework.CustomControls;
     using MetroIntelGenericUIFramework.UserControls;
     using MetroIntelGenericUIFramework.ViewModels;

@@ -10,10 +10,8 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 
 using GfxUI.CustomControls;
-using GfxUI.ViewModels;
 using GfxUI.DataHandler;
-using GfxUtils;
-using MetroIntelGenericUIFramework.Common.Utils;
+using static MetroIntelGenericUIFramework.Common.Utils;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.ViewModels;
 using System.Windows.Controls.Primitives;
@@ -23,7 +21,6 @@ using System.IO;
 using Microsoft.Win32.SafeHandles;
 using System.Security.Principal;
 using igfxDHNLib;
-using GfxCentennialN;
 
 namespace GfxUI.Media
 {

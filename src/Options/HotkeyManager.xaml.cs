@@ -1,7 +1,6 @@
 using GfxUI.CustomControls;
 using GfxUI.DataHandler;
 using igfxDHNLib;
-using IgfxDH;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.UserControls;

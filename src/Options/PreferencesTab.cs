@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using GfxUI.DataHandler;
 using Resources;
-using MetroIntelGenericUIFramework.Common.Utils;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.UserControls;
 using System.Windows.Threading;
@@ -367,7 +366,7 @@ namespace GfxUI.Options
             igfxDHNLib._CUI_PROFILE_DATA profileData = new igfxDHNLib._CUI_PROFILE_DATA();
             // profileData is filled in place by reference. The feature check below reads the same
             // struct.
-            Profiles.GetProfileData(profileName, ref profileData);
+            DataHandler.Profiles.GetProfileData(profileName, ref profileData);
             
             // Whether the profile holds preferences data is tested with the feature bit 64u. A
             // profile without it falls back to the live settings through LoadCurrentSettings,

@@ -12,7 +12,6 @@ using GfxUI.DataHandler;
 using Win32API = GfxUI.HelperClasses.Win32API;
 using igfxDHNLib;
 using MetroIntelGenericUIFramework.Common;
-using MetroIntelGenericUIFramework.Common.Utils;
 using MetroIntelGenericUIFramework.CustomControls;
 using MetroIntelGenericUIFramework.UserControls;
 using Resources;
@@ -22,7 +21,7 @@ namespace GfxUI.Power
     /// <summary>
     /// Interaction logic for PowerSettingsTab.xaml
     /// </summary>
-    public partial class PowerSettingsTab
+    public partial class PowerSettingsTab : MainPage
     {
         private PowerInfo instancePower;
         private bool isConnectedStandbyEnabled;
@@ -254,7 +253,7 @@ namespace GfxUI.Power
                 else
                 {
                     _CUI_PROFILE_DATA profileData = new _CUI_PROFILE_DATA();
-                    Profiles.GetProfileData(comboBoxProfile.SelectedItem.ToString(), ref profileData);
+                    DataHandler.Profiles.GetProfileData(comboBoxProfile.SelectedItem.ToString(), ref profileData);
 
                     // 16 is the feature id passed to the profile helpers for this page. If the
                     // user declines loading approximated data, the combo reverts to the current
@@ -310,8 +309,8 @@ namespace GfxUI.Power
                 _CUI_PROFILE_DATA currentProfileData = new _CUI_PROFILE_DATA();
                 instancePower.UpdatePowerSettingsToProfile(ref currentProfileData);
                 _CUI_PROFILE_DATA userProfileData = new _CUI_PROFILE_DATA();
-                Profiles.GetProfileData(comboBoxProfile.SelectedItem.ToString(), ref userProfileData);
-                bool same = Profiles.CompareProfileData(ref currentProfileData, ref userProfileData, 16);
+                DataHandler.Profiles.GetProfileData(comboBoxProfile.SelectedItem.ToString(), ref userProfileData);
+                bool same = DataHandler.Profiles.CompareProfileData(ref currentProfileData, ref userProfileData, 16);
                 if (same)
                 {
                     saveButton.IsEnabled = false;

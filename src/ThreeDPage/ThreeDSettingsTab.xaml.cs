@@ -1,4 +1,3 @@
-using GfxUI.ENUM;
 using GfxUI.CustomControls;
 using System;
 using System.Collections.Generic;
@@ -202,7 +201,7 @@ namespace GfxUI.ThreeDPage
         {
             // These names are passed by reference into the background scan, so they must be filled
             // before StartListingGames runs.
-            List<string> appOfInterestList =d3DInfo.GetApplicationList();
+            List<string> appOfInterestList = new List<string>(d3DInfo.GetApplicationList());
             foreach (string appName in appOfInterestList)
             {
                 appsOfInterest.Add(appName);
