@@ -452,8 +452,8 @@ namespace GfxUI
         public const string strCreateNewProfile = "Create New Profile";
         public const string strCancelDialog = "Cancel Dialog";
 
-        public static System.Windows.Media.Brush BackgroundColor = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#EAEFF0");
-        public static System.Windows.Media.Brush VisualFeedbackColor = (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#E2E2E2");
+        public static System.Windows.Media.Brush BackgroundColor => (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#EAEFF0");
+        public static System.Windows.Media.Brush VisualFeedbackColor => (System.Windows.Media.Brush)new System.Windows.Media.BrushConverter().ConvertFrom("#E2E2E2");
 
         [DllImport("user32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         public static extern IntPtr SendMessage(IntPtr hWnd, int Msg, int Operation, ref COPYDATASTRUCT lParam);
