@@ -248,7 +248,7 @@ namespace GfxUI
         private void LaunchMultipleDisplaysPage()
         {
             CuiMainWindowInstance.SetMultipleDisplayFlag();
-            CuiMainWindowInstance.SetStartPage(GfxUI.MainWindow.StartPage.MainWindowDisplayPage);
+            CuiMainWindowInstance.SetStartPage(GfxUI.MainWindow.StartPage.MainWindowMultipleDisplaysPage);
             CuiMainWindowInstance.Show();
             Utils.BringCUIMainWindowFront();
 

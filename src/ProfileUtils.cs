@@ -559,7 +559,7 @@ namespace GfxUI
                             // To break recursion loop
                             if (!strErrorMsg.Equals("Cancel Dialog"))
                             {
-                                Save(ref comboBoxSelectProfile, ref profileData, fwElement, profileSubsetMask, selectNewProfileAfterSave, getPresetProfilesAfterSave);
+                                strRetProfileName = Save(ref comboBoxSelectProfile, ref profileData, fwElement, profileSubsetMask, selectNewProfileAfterSave, getPresetProfilesAfterSave);
                             }
                         }
                     }

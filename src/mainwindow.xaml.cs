@@ -49,9 +49,12 @@ namespace GfxUI
                 {
                     RegistryKey subKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(this._windowPersistKey, false); // read-only
 
-                    // If the key is missing, a zeroed GfxWindowProperties is returned with no
-                    // exception.
-                    if (subKey != null)
+                    // A missing key is treated like a missing value: no stored data.
+                    if (subKey == null)
+                    {
+                        throw new InvalidDataException("No stored window data.");
+                    }
+                    else
                     {
                         int size = Marshal.SizeOf(typeof(GfxWindowProperties));
                         byte[] value = subKey.GetValue(this._windowDataKey) as byte[];
@@ -100,9 +103,8 @@ namespace GfxUI
                     Marshal.FreeHGlobal(buffer);
                 }
 
-                // Values are written only into an existing key. If the key is absent, the
-                // placement is silently not saved.
-                RegistryKey subKey = Registry.CurrentUser.OpenSubKey(this._windowPersistKey, true); // read-write
+                // The key is created when absent, so the first close already saves the placement.
+                RegistryKey subKey = Registry.CurrentUser.CreateSubKey(this._windowPersistKey, true); // read-write
                 if (subKey != null)
                 {
                     subKey.SetValue(this._windowDataKey, value, RegistryValueKind.Binary);
@@ -925,7 +927,7 @@ namespace GfxUI
                 }
             }
 
-            MediaMainPage.UpdateLastVideoSelection();
+            mediaMainPage?.UpdateLastVideoSelection();
             if (!e.Cancel)
             {
                 WindowProperties wp;
@@ -1407,11 +1409,10 @@ namespace GfxUI
 
         private void OnCancel()
         {
-            // In hybrid mode on the display page, cancel does nothing. This dereferences the
-            // display page instance before the null checks that follow.
-            if (Utils.IsHybridMode(Utils.DisplayMainPageInstance()._selectedConfig.systemTopology.dwOpMode)
-                && (displayMainPage != null)
-                && (currentPage == displayMainPage))
+            // In hybrid mode on the display page, cancel does nothing.
+            if ((displayMainPage != null)
+                && (currentPage == displayMainPage)
+                && Utils.IsHybridMode(Utils.DisplayMainPageInstance()._selectedConfig.systemTopology.dwOpMode))
                 return;
 
             if (displayMainPage != null && currentPage == displayMainPage)
@@ -1429,6 +1430,7 @@ namespace GfxUI
             if (optionsMainPage != null && currentPage == optionsMainPage)
             {
                 optionsMainPage.HotkeyManagerTab.OnHotKeysCancel(true);
+                if (optionsMainPage.ProfilesTab.IsVisible) optionsMainPage.ProfilesTab.HandleCancelProfile();
             }
             if (profilesMainPage != null && currentPage == profilesMainPage)
             {
@@ -1544,7 +1546,7 @@ namespace GfxUI
             // left on until ImportProfile clears it.
             ContentGrid.Children.Add(OptionsMainPage);
             currentPage = OptionsMainPage;
-            OptionsMainPage.OptinsMenuSelectionChanged((int)OptionsMainPage.OptionMenuOrder.ProfileTab);
+            OptionsMainPage.OptinsMenuSelectionChanged(OptionsMainPage.menuoptions.IndexOf(Utils.LoadResource("MainWindowProfiles")));
             OptionsMainPage.mProfilePageAsMainPage = true;
         }
 
@@ -1583,9 +1585,9 @@ namespace GfxUI
                 {
                     using (StreamReader sr = new StreamReader(filepath, Encoding.GetEncoding("iso-8859-1"))) 
                     {
-                        // The first line of Settings.txt must be an integer. Text that is not a
-                        // number throws here and is not caught in this method.
-                        firstTimeVar = Int32.Parse(sr.ReadLine());
+                        // An empty file or a first line that is not a number reads as 0, so the
+                        // legal text is shown again.
+                        Int32.TryParse(sr.ReadLine(), out firstTimeVar);
                         sr.Close();
                     }
                 }
@@ -1682,7 +1684,7 @@ namespace GfxUI
 
         public ProfilesMainPage ProfilesMainPage
         {
-            get { return profilesMainPage ?? (profilesMainPage = new ProfilesMainPage()); }
+            get { return profilesMainPage ?? (profilesMainPage = OptionsMainPage.ProfilesTab); }
         }
 
         public HomePage HomePage

@@ -1399,15 +1399,13 @@ namespace GfxUI.DataHandler
         /// </summary>
         public bool Set()
         {
-            bool status = true;
+            bool status = false;
             try
             {
                 _CUI_VIDEO_INFO videoInfo = new _CUI_VIDEO_INFO();
-                // The status flips to false when set_VideoInfo returns without throwing, and stays
-                // true if it throws.
                 videoInfo.color = Current;
                 IgfxDH.DataHandler.set_VideoInfo(_CUI_VIDEO_INFO_TYPE.CUI_VIDEO_COLOR, ref videoInfo, 0);
-                status = false;
+                status = true;
             }
             catch (Exception)
             {
@@ -1684,15 +1682,13 @@ namespace GfxUI.DataHandler
         /// </summary>
         public bool Set()
         {
-            bool status = true;
+            bool status = false;
             try
             {
                 _CUI_VIDEO_INFO videoInfo = new _CUI_VIDEO_INFO();
                 videoInfo.quality = Current;
                 IgfxDH.DataHandler.set_VideoInfo(_CUI_VIDEO_INFO_TYPE.CUI_VIDEO_QUALITY, ref videoInfo, 0);
-                // The status flips to false when set_VideoInfo returns without throwing, and stays
-                // true if it throws.
-                status = false;
+                status = true;
             }
             catch (Exception)
             {

@@ -408,9 +408,9 @@ namespace GfxUI.Display
             }
 
             //Add new listeners.
-            PrimaryDisplaySelectionChangedCallBack += PrimaryDisplaySelectionChanged;
-            SecondaryDisplaySelectionChangedCallBack += SecondaryDisplaySelectionChanged;
-            ThirdDisplaySelectionChangedCallBack += ThirdDisplaySelectionChanged;
+            PrimaryDisplaySelectionChangedCallBack = PrimaryDisplaySelectionChanged;
+            SecondaryDisplaySelectionChangedCallBack = SecondaryDisplaySelectionChanged;
+            ThirdDisplaySelectionChangedCallBack = ThirdDisplaySelectionChanged;
 
             // This runs before HideOptionsForCollage, which closes any patterns it may have
             // opened.
@@ -1523,6 +1523,7 @@ namespace GfxUI.Display
             if (Utils.CompareCollageConfiguration(this.currentCollageconfig, this.selectCollageconfig))
             {
                 DataHandler.DisplayConfig.SetCollageConfiguration(ref selectCollageconfig);
+                this.currentCollageconfig.dwCollageOp = this.selectCollageconfig.dwCollageOp;
             }
         }
     }

@@ -147,13 +147,14 @@ namespace GfxUI.Display
         /// return void
         private void InitUiCollageLayout()
         {
-            // Both modes are marked as supported unconditionally before the layout control is
-            // built. GetDefaultCollageType therefore always picks horizontal here.
-            SupportedCollageModes = (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeHorizontal |
-                                    (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeVertical;
+            // Only the layouts the driver's map offers for the chosen number of displays are
+            // supported; a staged layout outside them is replaced by the default.
+            bool bThreeDisplays = (int)GfxDisplayCollageModes.NumberOfDevicesForExtended == NumConnectedDevices;
+            SupportedCollageModes = (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedHorizontalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternal) ? (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeHorizontal : 0) |
+                                    (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedVerticalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternalVertical) ? (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeVertical : 0);
 
             //Intialization of ui collage layout for unknown collage mode
-            if (Utils.IsUnknownCollage(selectCollageconfig))
+            if (Utils.IsUnknownCollage(selectCollageconfig) || 0 == (SupportedCollageModes & selectCollageconfig.dwCollageLayout))
             {
                 // An unknown layout is replaced by the default before the control is filled, so
                 // the control always has a valid item to preselect.

@@ -206,7 +206,7 @@ namespace GfxUI.Display
             // loaded until a device is selected.
             if (-1 != comboCustomMode.SelectedIndex)
             {
-                _CUI_CUSTOM_MODE_DEVICE info = customModesData.DevList[comboCustomMode.SelectedIndex];
+                _CUI_CUSTOM_MODE_DEVICE info = customModesData.DevList.Find(d => Utils.GetDeviceDisplayStrings(d.devId).Equals(comboCustomMode.SelectedItem));
                 // A devId of 0 is treated as "no device", and nothing is loaded for it.
                 if (0 != info.devId)
                 {
@@ -562,10 +562,9 @@ namespace GfxUI.Display
         {
             if (-1 != comboCustomMode.SelectedIndex)
             {
-                // Uses the combo index directly as an index into DevList. This holds only while
-                // InitCustomMode has left out no collage entries, because leaving one out shifts
-                // every later combo index.
-                _CUI_CUSTOM_MODE_DEVICE info = customModesData.DevList[comboCustomMode.SelectedIndex];
+                // The device is found by its name, since InitCustomMode leaves collage entries of
+                // DevList out of the combo.
+                _CUI_CUSTOM_MODE_DEVICE info = customModesData.DevList.Find(d => Utils.GetDeviceDisplayStrings(d.devId).Equals(comboCustomMode.SelectedItem));
                 if (0 != info.devId)
                 {
                     customModesData.devID = info.devId;

@@ -668,7 +668,7 @@ namespace GfxUI.Display
                     if (Utils.GetDisplayIndexInCurrentConfig(availableDeviceIDs[tempCount], _currentConfig) != -1)
                     {
                         _selectedConfig.systemTopology.pathInfo[ACount].dwTargetId = availableDeviceIDs[tempCount];
-                        UpdateSelectedConfigwithCurrentConfig((int)ACount, tempCount);
+                        UpdateSelectedConfigwithCurrentConfig((int)ACount, Utils.GetDisplayIndexInCurrentConfig(availableDeviceIDs[tempCount], _currentConfig));
                         availableDeviceIDs.Remove(availableDeviceIDs[tempCount]);
                         ACount++;
                         availableDevCount--;

@@ -204,8 +204,7 @@ namespace GfxUI.Display
             }
         }
         /// <summary>
-        /// The collage window's combo is never chosen here; when it alone is visible the reference
-        /// is left as passed in.
+        /// When no window's combo is visible the reference is left as passed in.
         /// </summary>
         private void GetVisibleProfileCombo(ref ComboBox profileCombobox)
         {
@@ -216,6 +215,10 @@ namespace GfxUI.Display
             else if (MultipleDisplaysWindowInstance.comboBoxProfile.IsVisible)
             {
                 profileCombobox = MultipleDisplaysWindowInstance.comboBoxProfile;
+            }
+            else if (CollageSettingsWindowInstance.comboBoxProfile.IsVisible)
+            {
+                profileCombobox = CollageSettingsWindowInstance.comboBoxProfile;
             }
         }
 

@@ -542,7 +542,7 @@ namespace GfxUI.Display
             _CUI_ASPECT_OPTIONS scalingOptions = new _CUI_ASPECT_OPTIONS();
 
             _CUI_SCAN_LINE_ORDER scanLineOrder =
-                _graphicsModes.GraphicsModeList[ResolutionViewModel.CurrentSelectedIndex].ModeInfo[RefreshRateViewModel.CurrentSelectedIndex].SupportedRefreshRate.IsInterlaced ? _CUI_SCAN_LINE_ORDER.CUI_INTERLACED : _CUI_SCAN_LINE_ORDER.CUI_PROGRESSIVE;
+                RefreshRateViewModel.InterlacedFlag[RefreshRateViewModel.CurrentSelectedIndex] ? _CUI_SCAN_LINE_ORDER.CUI_INTERLACED : _CUI_SCAN_LINE_ORDER.CUI_PROGRESSIVE;
 
             if (!GetSupportedScalings(ref scalingOptions, scanLineOrder))
             {
@@ -657,7 +657,7 @@ namespace GfxUI.Display
                       _graphicsModes.GraphicsModeList[ResolutionViewModel.CurrentSelectedIndex].U16HzRes,
                       _graphicsModes.GraphicsModeList[ResolutionViewModel.CurrentSelectedIndex].U16VtRes,
                       RefreshRateViewModel.RRValue[RefreshRateViewModel.CurrentSelectedIndex],
-                      _graphicsModes.GraphicsModeList[ResolutionViewModel.CurrentSelectedIndex].ModeInfo[RefreshRateViewModel.CurrentSelectedIndex].U16PixelDepth,
+                      _graphicsModes.GraphicsModeList[ResolutionViewModel.CurrentSelectedIndex].ModeInfo.Find(m => m.SupportedRefreshRate.U16RefreshRate == RefreshRateViewModel.RRValue[RefreshRateViewModel.CurrentSelectedIndex] && m.BIsInterlaced == RefreshRateViewModel.InterlacedFlag[RefreshRateViewModel.CurrentSelectedIndex]).U16PixelDepth,
                       scanLineOrder,
                       _selectedConfig.systemTopology.dwOpMode,
                       ref scalingOptions,

@@ -682,7 +682,7 @@ namespace GfxUI.Display
             // page goes on to build its header and menus.
             try
             {
-                RegisterCallBacks();
+                if (_deviceCombos == null) RegisterCallBacks(); // the sub-windows live on, so once
                 InitDisplayProfiles();
             }
             catch (Exception)

@@ -384,6 +384,8 @@ namespace GfxUI.Display
                     if (CollageSettingsWindowInstance != null)
                     {
                         Utils.CloneCollageConfiguration(previousCollageconfig, ref CollageSettingsWindowInstance.selectCollageconfig);
+                        // A collage enabled from an off state (op "get") is undone by a disable.
+                        if (Utils.COLLAGE_OPERATION_GET == previousCollageconfig.dwCollageOp && Utils.COLLAGE_OPERATION_GET != CollageSettingsWindowInstance.currentCollageconfig.dwCollageOp) CollageSettingsWindowInstance.selectCollageconfig.dwCollageOp = Utils.COLLAGE_OPERATION_DISABLE;
                         CollageSettingsWindowInstance.OnApply();
                     }
                     // The previous configuration is re-applied only if it differs from what is now
@@ -397,6 +399,7 @@ namespace GfxUI.Display
                     UpdateIdentifyButtonStatus();
 
                     CloneCustomScalingData(previousCustomScalingData, ref backupCustomScalingData);
+                    InitDeviceControls(0, false);
                     OnDisplayProfilesCancel();
                     if (WirelessDisplaySettingsTab != null)
                         WirelessDisplaySettingsTabInstance.OnCancel();

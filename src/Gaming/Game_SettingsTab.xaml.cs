@@ -68,11 +68,9 @@ namespace GfxUI.Gaming
                     {
                         Gamethumbnail tile;
 
-                        // Only a status that is exactly one character and equal to 1 marks the
-                        // game as included. Any other single digit, an empty status or a longer
-                        // value gives an excluded tile; a single non-digit character makes
-                        // Int32.Parse throw.
-                        if (1 == Option.Status.Length && 1 == Int32.Parse(Option.Status.ToString()))
+                        // Only a status that is exactly "1" marks the game as included. Any other
+                        // value gives an excluded tile.
+                        if ("1" == Option.Status)
                         {
                             tile = new Gamethumbnail(GamingDefaultSettings_Status.GameIncluded);
                             tile.gamecheckbx.IsChecked = true;
@@ -90,8 +88,7 @@ namespace GfxUI.Gaming
                         tile.Tag = Option.TitleId.ToString().ToLower();
                         tile.gamecheckbx.Tag = Option.Status.ToString().ToLower();
 
-                        CultureInfo cultures = new CultureInfo("en-us");
-                        tile.gamenamelbl.Text = string.Format(cultures, Option.GameName);
+                        tile.gamenamelbl.Text = Option.GameName;
                         if(!string.IsNullOrWhiteSpace(Option.Thumbnailpath))
                         {
                             

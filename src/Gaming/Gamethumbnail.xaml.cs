@@ -182,8 +182,8 @@ namespace GfxUI.Gaming
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
             string taguid = this.Tag.ToString();
-            // Throws if Tag is not an integer.
-            int uid = int.Parse(taguid);
+            // A title id that is not an integer is sent as 0.
+            int.TryParse(taguid, out int uid);
             int igfxstatus = 0;
             string namestr = gamenamelbl.Text.ToString();
             HomePage home = new HomePage();
@@ -276,9 +276,8 @@ namespace GfxUI.Gaming
                         {
                             bTitleEntryFound = true;
                             string curstatus = lineTokens[1].Trim();
-                            // Only a single-character status is parsed; anything else leaves 0. A
-                            // non-digit character still makes int.Parse throw.
-                            if (curstatus.Length == 1)
+                            // Only a single-digit status is parsed; anything else leaves 0.
+                            if (curstatus.Length == 1 && char.IsAsciiDigit(curstatus[0]))
                             {
                                 Status = int.Parse(curstatus);
                             }
@@ -306,8 +305,8 @@ namespace GfxUI.Gaming
 
         
         /// <summary>
-        /// Reads the first line of the legacy file as the status. A missing file gives 0. An empty
-        /// file makes ReadLine return null, which throws on .Length.
+        /// Reads the first line of the legacy file as the status. A missing or empty file, or a
+        /// line that is not a single digit, gives 0.
         /// </summary>
         private int MatchLegacyStatus(object sender,string filePath)
         {
@@ -319,7 +318,7 @@ namespace GfxUI.Gaming
                 {
                     Status = 0;
                     string curstatus = reader.ReadLine();
-                    if (curstatus.Length == 1)
+                    if (null != curstatus && curstatus.Length == 1 && char.IsAsciiDigit(curstatus[0]))
                     {
                         Status = int.Parse(curstatus);
                     }
@@ -341,7 +340,7 @@ namespace GfxUI.Gaming
                 {
                     Status = 0;
                     string curstatus = reader.ReadLine();
-                    if (curstatus.Length == 1)
+                    if (null != curstatus && curstatus.Length == 1 && char.IsAsciiDigit(curstatus[0]))
                     {
                         Status = int.Parse(curstatus);
                     }

@@ -1020,6 +1020,7 @@ namespace GfxUI.Media
             {
                 UpdateUIControls();
             }
+            UpdateRestoreControl();
 
             // The buttons are shown even if everything was already at its defaults.
             UpdateApplyCancelSaveButton(true);
@@ -1105,8 +1106,8 @@ namespace GfxUI.Media
 
         private void UpdateUIControls()
         {
-            UpdateProcampControls();
-            UpdateTccControls();
+            if (IsProcampSupported()) UpdateProcampControls();
+            if (IsTCCSupported()) UpdateTccControls();
             UpdateInputRangeControls();
         }
 

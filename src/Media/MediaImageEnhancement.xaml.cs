@@ -236,8 +236,7 @@ namespace GfxUI.Media
         /// </summary>
         private void UpdateFmdControls()
         {
-            // This relies on fmdList having been built in InitFMDControls. If the option was
-            // hidden, the list is still null here.
+            // fmdList is built in InitFMDControls; UpdateUIControls skips this while it is null.
             if (!IsFmdEnabled())
             {
                 fmdControl.Select(fmdList[1]);
@@ -489,6 +488,15 @@ namespace GfxUI.Media
                     sharpnessList.Remove(Utils.LoadResource("MediaDriverCustomSettings"));
             }
 
+            // A new slider view model is built on every init, before the mode list's Init calls
+            // SharpnessPreferenceChanged, which sets the slider in auto mode.
+            sliderSharpness.DataContext = new GfxSliderControlViewModel(null,
+                                                                        quality.Current.Sharpness.fMin,
+                                                                        quality.Current.Sharpness.fMax,
+                                                                        quality.Current.Sharpness.fValue,
+                                                                        SharpnessChanged,
+                                                                        quality.Current.Sharpness.fStep);
+
             // Initial selection, with the disabled state: application settings, or else the first
             // non-empty label among auto and custom.
             if (false == IsSharpnessEnabled())
@@ -533,14 +541,6 @@ namespace GfxUI.Media
             sharpnessControl.ResizeToColumnWidth();
             string strTooltip = Utils.LoadResource("TT_Video_ImageEnhance_Sharpness_1") + Utils.LoadResource("TT_Video_ImageEnhance_Sharpness_2") + Utils.LoadResource("TT_Video_ImageEnhance_Sharpness_3");
             ToolTipManager.SetToolTip(sharpnessControl, strTooltip);
-            // A new slider view model is built on every init, so the slider always reflects the
-            // driver range and the current value.
-            sliderSharpness.DataContext = new GfxSliderControlViewModel(null,
-                                                                        quality.Current.Sharpness.fMin,
-                                                                        quality.Current.Sharpness.fMax,
-                                                                        quality.Current.Sharpness.fValue,
-                                                                        SharpnessChanged,
-                                                                        quality.Current.Sharpness.fStep);
             
             sliderSharpness.AdjustSpaceWithoutLabel();
         }
@@ -663,10 +663,9 @@ namespace GfxUI.Media
             if ((Utils.LoadResource("MediaDriverCustomSettings").Equals("")))
                 sharpnessList.Remove(Utils.LoadResource("MediaDriverCustomSettings"));
 
-            // The custom label is checked first, so it is selected whenever enable is 1 and that
-            // label exists. Auto is chosen only when that check fails. If application settings is
+            // Custom is enable 1 with optimal 0; auto is optimal 1. If application settings is
             // the fallback and its label is empty, the selection is left untouched.
-            if (1 == quality.Current.bEnableSharpness && 
+            if (1 == quality.Current.bEnableSharpness && 0 == quality.Current.bOptimalSharpness &&
                 !Utils.LoadResource("MediaDriverCustomSettings").Equals(""))
             {
                 sharpnessControl.Select(Utils.LoadResource("MediaDriverCustomSettings"));
@@ -1175,14 +1174,14 @@ namespace GfxUI.Media
         /// </summary>
         private void UpdateUIControls()
         {
-            // Update methods only reselect existing controls and refresh slider values. They
-            // assume the Init methods have already created the lists and view models.
+            // Update methods only reselect existing controls and refresh slider values, so a
+            // feature whose Init method built no list or view model is skipped.
             UpdateSharpnessControls();
-            UpdateSkinToneControls();
+            if (null != skinToneList) UpdateSkinToneControls();
             UpdateImageStabilizationControls();
-            UpdateDenoiseControls();
+            if (IsDenoiseSupported()) UpdateDenoiseControls();
             UpdateAceControls();
-            UpdateFmdControls();
+            if (null != fmdList) UpdateFmdControls();
         }
         #endregion
 
@@ -1391,8 +1390,8 @@ namespace GfxUI.Media
 
             if (null != quality)
             {
-                // The noise reduction enable flag is not part of this comparison.
                 if (quality.Current.bFilmModeDetection != quality.Current.bEnableFMDDef
+                    || quality.Current.bEnableNoiseReduction != quality.Current.bEnableNoiseReductionDef
                     || quality.Current.bImageStabilization != quality.Current.bImageStabilizationDef
                     || quality.Current.bSkinToneEnhancement != quality.Current.bSkinToneEnhancementDef
                     || quality.Current.SkinTone.fDefault != quality.Current.SkinTone.fValue
@@ -1454,6 +1453,7 @@ namespace GfxUI.Media
                 UpdateUIControls();
             }
             bVideoRestore = true;
+            UpdateRestoreControl();
             // Restore counts as a pending change, so Apply, Cancel and Save are shown.
             UpdateApplyCancelSaveButtons(true);
         }
@@ -1534,8 +1534,7 @@ namespace GfxUI.Media
         public bool CompareWithBackup(ref _CUI_VIDEO_QUALITY videoQuality)
         {
             // This compares a given quality record, such as a profile, against the backup rather
-            // than the current values. The noise reduction enable flag is not among the fields
-            // checked.
+            // than the current values.
             bool bSame = false;
 
             if (null != quality)
@@ -1551,6 +1550,7 @@ namespace GfxUI.Media
                     && videoQuality.bSkinToneEnhancement == quality.Backup.bSkinToneEnhancement
                     && videoQuality.dwNoiseReductionType == quality.Backup.dwNoiseReductionType
                     && videoQuality.bEnableDenoiseAutoDetect == quality.Backup.bEnableDenoiseAutoDetect
+                    && videoQuality.bEnableNoiseReduction == quality.Backup.bEnableNoiseReduction
                     && videoQuality.bAutoContrastEnhancement == quality.Backup.bAutoContrastEnhancement
                     && videoQuality.bFilmModeDetection == quality.Backup.bFilmModeDetection)
                 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using GfxUI.CustomControls;
 using GfxUI.DataHandler;
 using igfxDHNLib;
-using Microsoft.Win32;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.UserControls;
 
@@ -33,8 +32,6 @@ namespace GfxUI.Media
         public static string[] strCUIVideos = { "Sample.wmv", "FilmModeSample.wmv", "StabilizationSample.wmv" };
 
         private const uint MediaProfileMask = 4u;
-        private const string LastVideoRegKey = "Software\\GfxUI\\Media";
-        private const string LastVideoRegValue = "LastVideoSelection";
 
         private static MediaMainPage mediaPage;
         private static bool colorRestoreEnabled;
@@ -382,16 +379,13 @@ namespace GfxUI.Media
         private void HandleRestoreButtonClick()
         {
             SelectProfileInCombos(ProfileUtils.CurrentSettingsName);
-            // The tabs' OnRestore does not refresh the Restore state, so it is cleared here.
             if (IsColorTabShown())
             {
                 MediaColorTab.OnRestore();
-                UpdateColorRestoreButton(false);
             }
             else
             {
                 MediaImageEnhancementTab.OnRestore();
-                UpdateImageRestoreButton(false);
             }
         }
 
@@ -466,43 +460,17 @@ namespace GfxUI.Media
         }
 
         /// <summary>
-        /// Stores the last preview video so the next session can select it again.
+        /// The tabs keep the last preview video in strLastSelectedVideo for the session. No store
+        /// for it across sessions is known, so nothing is written here and the tabs start on their
+        /// first sample.
         /// </summary>
         public void UpdateLastVideoSelection()
         {
-            if (string.Empty == strLastSelectedVideo)
-            {
-                return;
-            }
-            try
-            {
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(LastVideoRegKey))
-                {
-                    key.SetValue(LastVideoRegValue, strLastSelectedVideo);
-                }
-            }
-            catch (Exception)
-            {
-            }
         }
 
         public static string GetLastVideoSelectionPath()
         {
-            string path = string.Empty;
-            try
-            {
-                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(LastVideoRegKey))
-                {
-                    if (null != key)
-                    {
-                        path = key.GetValue(LastVideoRegValue, string.Empty).ToString();
-                    }
-                }
-            }
-            catch (Exception)
-            {
-            }
-            return path;
+            return string.Empty;
         }
 
         public override void RotationChanged(bool isLandscape)

@@ -94,8 +94,8 @@ namespace GfxUI.Options
 		private void ComboBoxOptionSelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
 			// Index 0 is always the system-information entry added first in LoadDevicesCombo, so
-			// display entries start at 1. The selected index minus one is used as the index into
-			// DisplayInfo.
+			// display entries start at 1. AvailableDevices maps the selected index minus one to
+			// its DisplayInfo index.
 			if (comboOption.SelectedIndex == 0)
 			{
 				stkGraphicsHardware1.Visibility = Visibility.Visible;
@@ -119,6 +119,7 @@ namespace GfxUI.Options
 				// LoadDevicesCombo, and in that case no display is filled.
 				if (index >= 0)
 				{
+					index = (int)AvailableDevices[index];
 					DisplayInformation(ref index);
 				}
 			}
@@ -799,11 +800,10 @@ namespace GfxUI.Options
 			if (langId != DataHandler.Settings.LANG_ENU)
 			{
 				// listModes is laid out right-to-left for RTL languages other than Arabic, while
-				// Arabic is laid out left-to-right and left-aligned. m_langId is only refreshed
-				// during a save, so this check may use a language read earlier.
-				if (Utils.IsRTL() && m_langId != DataHandler.Settings.LANG_ARA)
+				// Arabic is laid out left-to-right and left-aligned.
+				if (Utils.IsRTL() && langId != DataHandler.Settings.LANG_ARA)
 					listModes.FlowDirection = FlowDirection.RightToLeft;
-				if (m_langId == DataHandler.Settings.LANG_ARA)
+				if (langId == DataHandler.Settings.LANG_ARA)
 				{
 					listModes.FlowDirection = FlowDirection.LeftToRight;
 					listModes.HorizontalAlignment = HorizontalAlignment.Left;
@@ -1500,11 +1500,11 @@ namespace GfxUI.Options
 				for (int i = 0; i < infoData.nDisplays; i++)
 				{
 					string deviceName = Utils.GetDeviceDisplayStrings((uint)infoData.DisplayInfo[i].i32Device);
-					// Collage displays are left out of the list. Because of this, a combo position
-					// matches a DisplayInfo index only when no collage entry comes before it in
-					// DisplayInfo.
+					// Collage displays are left out of the list, so the DisplayInfo index of each
+					// combo entry is kept in AvailableDevices.
 					if (!deviceName.Equals(strCollageDspName))
 					{
+						AvailableDevices[comboOption.Items.Count - 1] = (uint)i;
 						comboOption.Items.Add(deviceName);
 					}
 				}

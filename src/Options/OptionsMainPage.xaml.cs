@@ -230,9 +230,9 @@ namespace GfxUI.Options
             else
             {
                 mProfilePageAsMainPage = false;
-                // Index 3 is the Profiles entry only when all three entries before it loaded
-                // non-empty. The flag is cleared so later loads open the first page again.
-                OptinsMenuSelectionChanged(3);
+                // The Profiles entry is looked up, as entries with empty labels are left out of the
+                // menu. The flag is cleared so later loads open the first page again.
+                OptinsMenuSelectionChanged(menuoptions.IndexOf(mainWindowToolsProfilesString));
             }
 
             RotationChanged(MainWindow.IsLandscape);
@@ -512,6 +512,12 @@ namespace GfxUI.Options
             if (m_PreferencesTab != null)
             {
                 m_PreferencesTab.OnPreferencesCancel(true);
+            }
+
+            // A profile previewed on the Profiles tab is live, so it is undone as well.
+            if (profilesTab != null && profilesTab.IsVisible)
+            {
+                profilesTab.HandleCancelProfile();
             }
 
             DisableApplyCancelButton();

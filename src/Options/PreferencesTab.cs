@@ -946,56 +946,55 @@ namespace GfxUI.Options
         }
 
         /// <summary>
-        /// These checkbox handlers check neither load flag. They also run when code sets IsChecked,
-        /// for example in UpdatePreferences and OnPreferencesCancel, and each run turns on
-        /// Apply/Cancel.
+        /// These checkbox handlers also run when code sets IsChecked, for example in
+        /// UpdatePreferences, so Apply/Cancel is turned on only once the preferences are loaded.
         /// </summary>
         private void GraphicsNotification_Checked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bGraphicsPropertiesNotification = Convert.ToUInt16(true);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
         private void GraphicsNotification_UnChecked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bGraphicsPropertiesNotification = Convert.ToUInt16(false);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
         private void OptimalResNotification_UnChecked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bEnableBalloonNotification = Convert.ToUInt16(false);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
         private void OptimalResNotification_Checked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bEnableBalloonNotification = Convert.ToUInt16(true);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
         private void PromotionsNotification_Checked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bPromotionsNotification = Convert.ToUInt16(true);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
         private void GamingNotification_UnChecked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bGamingNotification = Convert.ToUInt16(false);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
         private void GamingNotification_Checked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bGamingNotification = Convert.ToUInt16(true);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
 
 
         private void PromotionsNotification_UnChecked(object sender, RoutedEventArgs e)
         {
             _preferences.PrefInfo.bPromotionsNotification = Convert.ToUInt16(false);
-            OptionsMainPage.EnableApplyCancelButton();
+            if (_preferenceLoaded) OptionsMainPage.EnableApplyCancelButton();
         }
     }
 }

@@ -645,23 +645,13 @@ namespace GfxUI.Power
 
         private void UpdateGlobalFeatureSettingsToUI()
         {
-            // When not in connected standby, the global panel is rebuilt from scratch with only
-            // its caption, then each supported feature is appended.
-            if (!instancePower.IsConnectedStandbyEnabled())
-            {
-                spGlobalSettings.Children.Clear();
-                spGlobalSettings.Children.Add(txtGlobalSettings);
-            }
+            // AddFeaturesToStackPanel has placed each feature control in the plan-tied or the
+            // global panel; only their state and visibility are set here.
             // DRRS is offered only when it is supported, at least one refresh rate is reported and
             // static DRRS is available.
             if (!featureDRRSText.Equals("") && instancePower.IsDRRSSupported() && instancePower.GetNumberOfDrrsRR() > 0 && instancePower.IsStaticDRRSSupported())
             {
                 radioButtonDRRSControl.Visibility = Visibility.Visible;
-                if (!instancePower.IsConnectedStandbyEnabled())
-                {
-                    spGlobalSettings.Children.Add(radioButtonDRRSControl);
-                    spGlobalSettings.Children.Add(ComboDRRS);
-                }
                 if (instancePower.IsDRRSEnabled())
                 {
                     radioButtonDRRSControl.Select(enableText);
@@ -705,10 +695,6 @@ namespace GfxUI.Power
 
             if (instancePower.IsEBLGSupported() && !featureEBLGText.Equals(""))
             {
-                if (!instancePower.IsConnectedStandbyEnabled())
-                {
-                    spGlobalSettings.Children.Add(radioButtonDFPSControl);
-                }
                 radioButtonDFPSControl.Visibility = Visibility.Visible;
                 if (instancePower.IsEBLGEnabled())
                 {
@@ -723,7 +709,8 @@ namespace GfxUI.Power
             {
                 radioButtonDFPSControl.Visibility = Visibility.Collapsed;
             }
-            if ((radioButtonDFPSControl.Visibility == Visibility.Collapsed) && (radioButtonDRRSControl.Visibility == Visibility.Collapsed))
+            if ((radioButtonDFPSControl.Visibility == Visibility.Collapsed) && (radioButtonDRRSControl.Visibility == Visibility.Collapsed)
+                && (radioButtonPSRControl.Visibility == Visibility.Collapsed) && (radioButtonDPSTControl.Visibility == Visibility.Collapsed))
             {
                 borderGlobalSettings.Visibility = Visibility.Collapsed;
             }
@@ -849,7 +836,7 @@ namespace GfxUI.Power
             var caption = Settings.GetAppName();
             var textToBeDisplayedAfterTimeout = Utils.LoadResource("ApplyButtonRevertMessage");
             GfxMessageBoxResult messageBoxResult = GfxMessageBoxControl.ShowDialogMe(this, WindowStartupLocation.CenterOwner, ConfirmationText, caption, GfxMessageBoxImage.Question,
-                                                                                     GfxMessageBoxButton.OKCancel, new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No") },
+                                                                                     GfxMessageBoxButton.YesNo, new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No") },
                                                                                      true, 15, textToBeDisplayedAfterTimeout);
             if (messageBoxResult == GfxMessageBoxResult.Yes) //Yes
             {
@@ -1014,8 +1001,8 @@ namespace GfxUI.Power
 
             GfxMessageBoxResult messageBoxResult = GfxMessageBoxResult.Yes;
 
-            // The prompt appears only when Apply is enabled. A dismissed dialog (Cancel or None)
-            // keeps the user on the page. Without unapplied edits, navigation proceeds without
+            // The prompt appears only when Apply is enabled. No, or a dismissed dialog (Cancel or
+            // None), keeps the user on the page. Without unapplied edits, navigation proceeds without
             // unregistering from notifications.
             if (applyButton.IsEnabled)
             {
@@ -1024,14 +1011,13 @@ namespace GfxUI.Power
                                                     false, 0, string.Empty);
                 // pop-up close via X on associated window, task bar or task manager           : GfxMessageBoxResult.Cancel
                 // pop-up close via X on same graphics window as parent popup, i.e. Apply? X  : GfxMessageBoxResult.None
-                if (GfxMessageBoxResult.Cancel == messageBoxResult || GfxMessageBoxResult.None == messageBoxResult)
+                if (GfxMessageBoxResult.No == messageBoxResult || GfxMessageBoxResult.Cancel == messageBoxResult || GfxMessageBoxResult.None == messageBoxResult)
                 {
                     bClicked = false;
                 }
                 else
                 {
-                    // This path restores the backup before leaving, whether the user answered Yes
-                    // or No.
+                    // Yes restores the backup before leaving.
                     RestoreSettings();
                     UnregisterFromDPPE();
                     bClicked = true;

@@ -104,6 +104,7 @@ namespace GfxUI.Profiles
             this._backupProfileData = default(_CUI_PROFILE_DATA);
             this.appPathList = new ObservableCollection<string>();
             this.CreateHandlers();
+            this.AddAppbarButtons();
             _profilesTabLoaded = true;
         }
 
@@ -115,6 +116,7 @@ namespace GfxUI.Profiles
             this._backupProfileData = default(_CUI_PROFILE_DATA);
             this.appPathList = new ObservableCollection<string>();
             this.CreateHandlers();
+            this.AddAppbarButtons();
         }
 
         // Function:    Reload
@@ -140,8 +142,7 @@ namespace GfxUI.Profiles
         //
         public bool PageHasUnsavedSettings()
         {
-            // ApplyButton is only created in ProfilePageLoaded. Before that, the page reports no
-            // unsaved changes instead of throwing.
+            // ApplyButton is created in the constructor.
             return this.ApplyButton != null && this.ApplyButton.IsEnabled;
         }
 
@@ -911,7 +912,6 @@ namespace GfxUI.Profiles
             imgProfiles.Source = (ImageSource)GfxImages.GetImageSource("Profiles_icon");
             imgProfiles.Margin = new Thickness(10, 0, 0, 50);
             txtProfile.Text = Utils.LoadResource("ProfileSelect");
-            this.AddAppbarButtons();
             this.Reload();
             this.RotationChanged(MainWindow.IsLandscape);
             this.PopulateAndSetProfileContentControl();
@@ -1127,6 +1127,7 @@ namespace GfxUI.Profiles
         {
             if (comboBoxProfileTrigger.SelectedItem != null)
             {
+                _selectedProfileData.Settings.Trigger = StringToTrigger(comboBoxProfileTrigger.SelectedItem.ToString());
                 // Default feature and partial-update settings are only reset when editing current
                 // settings. Saved profiles keep their own values.
                 if (ProfileUtils.IsCurrentSettings(SelectedProfileName))

@@ -920,11 +920,12 @@ namespace GfxUI.ThreeDPage
          private void UpdateRestoreDefaultButtonForApplicationSettings()
         {
             // Evaluated only in the per-application view. Any setting away from "use application
-            // settings" enables Restore Default.
+            // settings" enables Restore Default; for CMAA both USE_APP_SETTINGS and MIN show as
+            // "turn off", the value Restore selects.
             if (!radioButtonAIL.IsVisible || iCurrentSelectedOption == 0)
             {
                 if (d3DInfo.SelAppSettings.MSAAValue != _CUI_D3D_MSAA.CUI_D3D_MSAA_USE_APP_SETTINGS ||
-                    d3DInfo.SelAppSettings.CMAAValue != _CUI_D3D_CMAA.CUI_D3D_CMAA_USE_APP_SETTINGS ||
+                    (d3DInfo.SelAppSettings.CMAAValue != _CUI_D3D_CMAA.CUI_D3D_CMAA_USE_APP_SETTINGS && d3DInfo.SelAppSettings.CMAAValue != _CUI_D3D_CMAA.CUI_D3D_CMAA_MIN) ||
                     d3DInfo.SelAppSettings.AnisotropicFilteringValue !=
                     _CUI_D3D_ANISOTROPIC_FILTERING.CUI_D3D_ANISOTROPIC_USE_APP_SETTINGS ||
                     d3DInfo.SelAppSettings.VerticalSyncValue != _CUI_D3D_VERTICAL_SYNC.CUI_D3D_VERTICAL_USE_APP_SETTINGS2
@@ -1382,9 +1383,9 @@ namespace GfxUI.ThreeDPage
             {
                 // These are the global defaults tested by
                 // UpdateRestoreDefaultButtonForGloablSettings: optimal mode enabled, adaptive sync
-                // enabled, adaptive tessellation off.
+                // at the driver's default, adaptive tessellation off.
                 radioButtonAIL.Select(str3DEnable);
-                radioButtonAdaptiveSync.Select(str3DEnable);
+                radioButtonAdaptiveSync.Select(d3DInfo.SelectedGlobalSettings.AdaptiveSyncDefault ? str3DEnable : str3DDisable);
                 radioButtonAdaptiveTess.Select(str3DDisable);
                 UpdateRestoreDefaultButtonForGloablSettings();
             }

@@ -281,8 +281,8 @@ namespace igfxDHNLib
     /// <summary>Values of dwInputRangeDriverSettings.</summary>
     public enum _CUI_INPUT_RANGE_OPTIONS
     {
-        ECI_INPUT_RANGE_DRIVER_SETTINGS = 0,
-        ECI_INPUT_RANGE_GFXUI_SETTINGS = 1
+        ECI_INPUT_RANGE_DRIVER_SETTINGS = 1,
+        ECI_INPUT_RANGE_GFXUI_SETTINGS = 0
     }
 
     // 3D -----------------------------------------------------------------------------------------
