@@ -15,6 +15,7 @@ using System.Windows.Media.Effects;
 using igfxDHNLib;
 using igfxLHMLib;
 using CustomControls = MetroIntelGenericUIFramework.CustomControls;
+using GfxDisplayCollageModes = GfxUI.Common.Constants.GfxDisplayCollageModes;
 
 namespace GfxUI.Display
 {

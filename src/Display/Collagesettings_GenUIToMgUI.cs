@@ -16,6 +16,7 @@ using System.Windows.Media.Effects;
 using igfxDHNLib;
 using igfxLHMLib;
 using GfxUI.Display;
+using GfxDisplayCollageModes = GfxUI.Common.Constants.GfxDisplayCollageModes;
 
 namespace GfxUI.Display
 {

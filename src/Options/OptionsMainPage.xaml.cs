@@ -19,15 +19,6 @@ namespace GfxUI.Options
     /// </summary>
     public partial class OptionsMainPage : MainPage
     {
-        /// <summary>
-        /// Menu indexes. The constructor adds information, hotkeys, preferences, profiles, support,
-        /// so Profiles is index 3 when every label before it is present.
-        /// </summary>
-        public enum OptionMenuOrder
-        {
-            ProfileTab = 3
-        }
-
         private HotkeyManagerTab m_HotkeyManagerTab;
         public InformationTab m_InformationTab;
         private PreferencesTab m_PreferencesTab;
