@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using GfxUI.CustomControls;
 using GfxUI.DataHandler;
 using igfxDHNLib;
+using Microsoft.Win32;
 using MetroIntelGenericUIFramework.Common;
 using MetroIntelGenericUIFramework.UserControls;
 
@@ -32,6 +33,8 @@ namespace GfxUI.Media
         public static string[] strCUIVideos = { "Sample.wmv", "FilmModeSample.wmv", "StabilizationSample.wmv" };
 
         private const uint MediaProfileMask = 4u;
+        private const string strLastVideoReg = "Software\\Intel\\Display\\igfxcui\\Media";
+        private const string strLastVideoValue = "LastVideo";
 
         private static MediaMainPage mediaPage;
         private static bool colorRestoreEnabled;
@@ -460,17 +463,28 @@ namespace GfxUI.Media
         }
 
         /// <summary>
-        /// The tabs keep the last preview video in strLastSelectedVideo for the session. No store
-        /// for it across sessions is known, so nothing is written here and the tabs start on their
-        /// first sample.
+        /// Stores the last preview video of the session for the next start.
         /// </summary>
         public void UpdateLastVideoSelection()
         {
+            if (string.Empty != strLastSelectedVideo)
+            {
+                using (RegistryKey regSubKey = Registry.CurrentUser.CreateSubKey(strLastVideoReg))
+                {
+                    regSubKey.SetValue(strLastVideoValue, strLastSelectedVideo);
+                }
+            }
         }
 
+        /// <summary>
+        /// The video stored by UpdateLastVideoSelection, or "" when none is stored.
+        /// </summary>
         public static string GetLastVideoSelectionPath()
         {
-            return string.Empty;
+            using (RegistryKey regSubKey = Registry.CurrentUser.OpenSubKey(strLastVideoReg))
+            {
+                return (null != regSubKey) ? (regSubKey.GetValue(strLastVideoValue, string.Empty) as string ?? string.Empty) : string.Empty;
+            }
         }
 
         public override void RotationChanged(bool isLandscape)
