@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Globalization;
 using GfxUI.DataHandler;
-using MetroIntelGenericUIFramework.Controls;
 
 namespace GfxUI.Converters
 {

@@ -480,11 +480,3 @@ namespace igfxDHNLib
         OS_EDITION_WIN10_HOME_COUNTRY_SPECIFIC = 24
     }
 }
-
-namespace igfxDHNLib.Igdgmdi_Schema
-{
-    /// <summary>Placeholder: the namespace is only named by a using.</summary>
-    internal static class SchemaPlaceholder
-    {
-    }
-}
