@@ -1,7 +1,7 @@
 namespace MetroIntelGenericUIFramework.Common
 {
     /// <summary>
-    /// Buttons a message box shows. Ok, MessageBoxButton_OK, OKCANCEL and YESNO are aliases with the
+    /// Buttons a message box shows. MessageBoxButton_OK, OKCANCEL and YESNO are aliases with the
     /// same values as OK, OKCancel and YesNo.
     /// </summary>
     public enum GfxMessageBoxButton
@@ -12,7 +12,6 @@ namespace MetroIntelGenericUIFramework.Common
         YesNoCancel,
         YesNoYestoAllNoToAll,
         CustomUnzip,
-        Ok = OK,
         MessageBoxButton_OK = OK,
         OKCANCEL = OKCancel,
         YESNO = YesNo

@@ -73,24 +73,6 @@ namespace MetroIntelGenericUIFramework.UserControls
             }
         }
 
-        public static void AddMainPageClickHandler(DependencyObject element, RoutedEventHandler handler)
-        {
-            UIElement uiElement = element as UIElement;
-            if (uiElement != null)
-            {
-                uiElement.AddHandler(MainPageClickEvent, handler);
-            }
-        }
-
-        public static void RemoveMainPageClickHandler(DependencyObject element, RoutedEventHandler handler)
-        {
-            UIElement uiElement = element as UIElement;
-            if (uiElement != null)
-            {
-                uiElement.RemoveHandler(MainPageClickEvent, handler);
-            }
-        }
-
         /// <summary>
         /// Application name shown above the section title. While unset, the title given to
         /// Utils.setApp_Title is shown.

@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using MetroIntelGenericUIFramework.ViewModels;
@@ -11,8 +10,6 @@ namespace MetroIntelGenericUIFramework.UserControls
     /// </summary>
     public class IntelLabelControl : UserControl
     {
-        private IntelLabelControlViewModel viewModel;
-
         public IntelLabelControl()
         {
             FontWeight = FontWeights.SemiBold;
@@ -23,28 +20,7 @@ namespace MetroIntelGenericUIFramework.UserControls
 
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (viewModel != null)
-            {
-                viewModel.PropertyChanged -= OnViewModelPropertyChanged;
-            }
-            viewModel = e.NewValue as IntelLabelControlViewModel;
-            if (viewModel != null)
-            {
-                viewModel.PropertyChanged += OnViewModelPropertyChanged;
-            }
-            UpdateText();
-        }
-
-        private void OnViewModelPropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (e.PropertyName == "LabelText")
-            {
-                UpdateText();
-            }
-        }
-
-        private void UpdateText()
-        {
+            IntelLabelControlViewModel viewModel = e.NewValue as IntelLabelControlViewModel;
             Content = viewModel != null ? viewModel.LabelText : string.Empty;
         }
     }

@@ -7,7 +7,7 @@ namespace MetroIntelGenericUIFramework.ViewModels
     /// </summary>
     public class IntelLabelControlViewModel : INotifyPropertyChanged
     {
-        private string labelText;
+        private readonly string labelText;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -24,11 +24,6 @@ namespace MetroIntelGenericUIFramework.ViewModels
             get
             {
                 return labelText;
-            }
-            set
-            {
-                labelText = value ?? string.Empty;
-                OnPropertyChanged("LabelText");
             }
         }
 

@@ -290,10 +290,10 @@ namespace GfxUI.CustomControls
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "We need to catch generic exception.")]
         public static GfxMessageBoxResult ShowDialogMe(FrameworkElement owner, WindowStartupLocation loc, string messageBoxText, string caption, GfxMessageBoxImage img, GfxMessageBoxButton button, List<string> buttontitle = null, bool timerOn = false, int seconds = 0, string inputLabelText = "")
         {
-            // Without a title list, the buttons get their plain titles.
+            // Without a title list, an OK box gets its plain title.
             if (buttontitle == null)
             {
-                buttontitle = DefaultButtonTitles(button);
+                buttontitle = (GfxMessageBoxButton.OK == button) ? new List<string> { Utils.LoadResource("OK") } : new List<string>();
             }
             // Empty text, caption or title list returns None without showing a window.
             if (string.IsNullOrEmpty(messageBoxText) || string.IsNullOrEmpty(caption) || buttontitle.Count == 0)
@@ -307,23 +307,6 @@ namespace GfxUI.CustomControls
 
             // Read after the modal loop ends, so it holds the choice or Cancel from the countdown.
             return ucIML.mSelectedOption;
-        }
-
-        private static List<string> DefaultButtonTitles(GfxMessageBoxButton button)
-        {
-            switch (button)
-            {
-                case GfxMessageBoxButton.OK:
-                    return new List<string> { Utils.LoadResource("OK") };
-                case GfxMessageBoxButton.OKCancel:
-                    return new List<string> { Utils.LoadResource("OK"), Utils.LoadResource("Cancel") };
-                case GfxMessageBoxButton.YesNo:
-                    return new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No") };
-                case GfxMessageBoxButton.YesNoCancel:
-                    return new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No"), Utils.LoadResource("Cancel") };
-                default:
-                    return new List<string>();
-            }
         }
 
         /// <summary>

@@ -682,7 +682,8 @@ namespace GfxUI.Display
             // page goes on to build its header and menus.
             try
             {
-                if (_deviceCombos == null) RegisterCallBacks(); // the sub-windows live on, so once
+                // The sub-windows outlive Unloaded, so their callbacks are registered only once.
+                if (_deviceCombos == null) RegisterCallBacks();
                 InitDisplayProfiles();
             }
             catch (Exception)

@@ -21,7 +21,7 @@ namespace GfxUI.Power
     /// <summary>
     /// Interaction logic for PowerSettingsTab.xaml
     /// </summary>
-    public partial class PowerSettingsTab : MainPage
+    public partial class PowerSettingsTab
     {
         private PowerInfo instancePower;
         private bool isConnectedStandbyEnabled;

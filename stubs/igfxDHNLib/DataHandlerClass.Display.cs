@@ -588,6 +588,16 @@ namespace igfxDHNLib
             return info;
         }
 
+        private void FillModes(ref CUI_MODE_ENUM_ARGS args, SimDisplay d, List<SimMode> modes)
+        {
+            args.modeInfo = new CUI_MODE_INFO[modes.Count];
+            for (int i = 0; i < modes.Count; i++)
+            {
+                args.modeInfo[i] = ModeInfoOf(d, modes[i]);
+            }
+            args.dwNumOfModes = (uint)modes.Count;
+        }
+
         /// <summary>
         /// The modes of a target under a topology, sorted and grouped by resolution: for clone the
         /// modes every cloned display shares, for collage the one combined desktop mode.
@@ -623,12 +633,7 @@ namespace igfxDHNLib
                 modes.Add(new SimMode((ushort)(vertical ? d.Native.X : d.Native.X * n), (ushort)(vertical ? d.Native.Y * n : d.Native.Y), 60));
             }
             modes.Sort((a, b) => a.X != b.X ? a.X.CompareTo(b.X) : (a.Y != b.Y ? a.Y.CompareTo(b.Y) : b.Rate.CompareTo(a.Rate)));
-            args.modeInfo = new CUI_MODE_INFO[modes.Count];
-            for (int i = 0; i < modes.Count; i++)
-            {
-                args.modeInfo[i] = ModeInfoOf(d, modes[i]);
-            }
-            args.dwNumOfModes = (uint)modes.Count;
+            FillModes(ref args, d, modes);
             args.optimalMode = (opmode == OPMODE.OPM_COLLAGE && modes.Count > 0) ? args.modeInfo[0] : ModeInfoOf(d, d.Native);
             args.dwFlags = 0;
         }
@@ -638,13 +643,7 @@ namespace igfxDHNLib
         {
             args = new CUI_MODE_ENUM_ARGS();
             SimDisplay d = FindDisplay(deviceId);
-            List<SimMode> modes = d == null ? new List<SimMode>() : d.Modes;
-            args.modeInfo = new CUI_MODE_INFO[modes.Count];
-            for (int i = 0; i < modes.Count; i++)
-            {
-                args.modeInfo[i] = ModeInfoOf(d, modes[i]);
-            }
-            args.dwNumOfModes = (uint)modes.Count;
+            FillModes(ref args, d, d == null ? new List<SimMode>() : d.Modes);
             if (d != null)
             {
                 args.optimalMode = ModeInfoOf(d, d.Native);
@@ -914,10 +913,15 @@ namespace igfxDHNLib
             return 0;
         }
 
+        private static bool IsModeSizeValid(_CUI_BASIC_MODE mode)
+        {
+            return mode.dwHActive >= 320 && mode.dwVActive >= 200 && mode.dwHActive <= 8192 && mode.dwVActive <= 8192;
+        }
+
         public uint get_BasicMode(_CUI_BASIC_MODE mode, ref _CUI_BASIC_MODE result, uint deviceId)
         {
             result = mode;
-            result.bIsValid = (IsPresent(deviceId) && mode.dwHActive >= 320 && mode.dwVActive >= 200 && mode.dwHActive <= 8192 && mode.dwVActive <= 8192) ? 1 : 0;
+            result.bIsValid = (IsPresent(deviceId) && IsModeSizeValid(mode)) ? 1 : 0;
             return 0;
         }
 
@@ -933,7 +937,7 @@ namespace igfxDHNLib
             SimDisplay d = FindDisplay(deviceId);
             _CUI_BASIC_MODE m = add.BasicMode;
             add.ErrorInfo.bErrorOccured = 0;
-            if (d == null || m.dwHActive < 320 || m.dwVActive < 200 || m.dwHActive > 8192 || m.dwVActive > 8192)
+            if (d == null || !IsModeSizeValid(m))
             {
                 add.ErrorInfo.bErrorOccured = 1;
                 add.ErrorInfo.extendedError = CUIErrorCode.ModeNotSupported;

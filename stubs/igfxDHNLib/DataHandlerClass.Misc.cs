@@ -32,7 +32,7 @@ namespace igfxDHNLib
 
         // System information --------------------------------------------------------------------
 
-        /// <summary>A mobile chipset of family 42, UHD graphics.</summary>
+        /// <summary>A mobile chipset of family 42, SKU CHIPSET_SKU_UHD.</summary>
         public _CUI_CHIPSET_INFO ChipsetFamily
         {
             get
@@ -57,8 +57,8 @@ namespace igfxDHNLib
             get
             {
                 _CUI_BRAND_NAME brand = new _CUI_BRAND_NAME();
-                brand.wcAdapterName = "UHD Graphics 620";
-                brand.wcBrandName = "UHD Graphics";
+                brand.wcAdapterName = "Standard Graphics 620";
+                brand.wcBrandName = "Standard Graphics";
                 return brand;
             }
         }
