@@ -508,8 +508,8 @@ namespace GfxUI
                 clampedHeight = Math.Min(actualHeight, longSideLimit);
             }
 
-            double windowWidth = windowIsLandscape ? clampedWidth : clampedHeight;
-            double windowHeight = windowIsLandscape ? clampedHeight : clampedWidth;
+            double windowWidth = clampedWidth;
+            double windowHeight = clampedHeight;
             double left = mainWindow.Left * dpiX;
             double top = mainWindow.Top * dpiY;
             double right = left + windowWidth;

@@ -60,9 +60,9 @@ namespace GfxUI.CustomControls
 
             if (IsPortrait)
             {
-                // Portrait uses a fixed 2x3 grid, so tiles past the sixth are not placed.
+                // Portrait uses two rows of at least three columns, more when the tiles need them.
                 rows = 2;
-                columns = 3;
+                columns = Math.Max(3, (TileCount + 1) / 2);
             }
             else
             {

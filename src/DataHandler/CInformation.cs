@@ -838,7 +838,7 @@ namespace GfxUI.DataHandler
 
                         string strDisplayInfo;
 
-                        if (0 != edidModes.modeInfo[i].wSourceX && 0 != edidModes.modeInfo[i].wSourceY)
+                        if (0 != sortedList[i].wSourceX && 0 != sortedList[i].wSourceY)
                         {
                             string strEdidMode = Utils.LoadENUResource("SupportedModes");
 

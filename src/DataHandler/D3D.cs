@@ -116,13 +116,13 @@ namespace GfxUI.DataHandler
         }
 
         /// <summary>
-        /// Re-reads the baseline copy for this exe, so any later comparison or restore uses this
-        /// game's values.
+        /// Reads this exe's name into a copy of its own, so the baseline stays the selected game's.
         /// </summary>
         public String GetApplicationName(String appExe)
         {
-            curAppSettings.Get(appExe);
-            return curAppSettings.FormalAppName;
+            igfxDHNLib.D3DApplicationSettingsClass appSettings = new igfxDHNLib.D3DApplicationSettingsClass();
+            appSettings.Get(appExe);
+            return appSettings.FormalAppName;
         }
 
         public List<String> GetApplicationExeListWithProfile()

@@ -722,10 +722,8 @@ namespace GfxUI.DataHandler
             // allocated gamma tables.
             colorDevices.cuiGammaLUT = cuiColorInfo.cuiGammaLUT;
             colorDevices.customGammaLUT = cuiColorInfo.customGammaLUT;
-            cuiColorInfo = colorDevices;
 
-            // By the time this runs, cuiColorInfo is already colorDevices. The colorimetry merge
-            // therefore compares the incoming data with itself, and the original flags are lost.
+            // A colorimetry choice the user made keeps its flags; then colorDevices becomes the state.
             UpdateCuiColorInfo(colorDevices);
         }
 

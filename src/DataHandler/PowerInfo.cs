@@ -408,7 +408,8 @@ namespace GfxUI.DataHandler
         }
 
         /// <summary>
-        /// With modern standby, GetUICurrentPowerState is not AC, so the DC mask is used.
+        /// With modern standby only the Balanced plan exists, so every feature is set in that one
+        /// plan.
         /// </summary>
         public bool IsFeatureTiedToPowerPlan(int feature)
         {
@@ -423,7 +424,7 @@ namespace GfxUI.DataHandler
                 featuresTiedToPowerPlan = featuresTiedToPowerPlanDC;
             }
 
-            if ((featuresTiedToPowerPlan & feature) == 0)
+            if (!IsConnectedStandbyEnabled() && (featuresTiedToPowerPlan & feature) == 0)
             {
                 return false;
             }
@@ -732,8 +733,6 @@ namespace GfxUI.DataHandler
             }
             else
             {
-                // Under modern standby this touches all three plans, yet only Balanced is cached
-                // there, so the other keys would throw.
                 UpdateFeatureStatusForAllPowerPlans(GetUICurrentPowerState(), Features.FEATURE_PSR, status);
             }
         }

@@ -215,8 +215,8 @@ namespace GfxUI.DataHandler
         }
 
         /// <summary>
-        /// Requires currentName to be cached: the indexer throws KeyNotFoundException otherwise,
-        /// which is caught and returns false after the driver rename already ran.
+        /// A cached entry moves to the new name; an uncached profile (for example after a display
+        /// change cleared the cache) is read afresh under its new name.
         /// </summary>
         public static Boolean RenameProfile(String currentName, String newName)
         {
@@ -228,11 +228,14 @@ namespace GfxUI.DataHandler
                 {
                     IgfxDH.DataHandler.set_RenameProfile(currentName, newName, 0);
 
-                    _CUI_PROFILE_DATA clone = new _CUI_PROFILE_DATA();
-                    CloneProfileData(profileCache[currentName], ref clone);
+                    if (profileCache.ContainsKey(currentName))
+                    {
+                        _CUI_PROFILE_DATA clone = new _CUI_PROFILE_DATA();
+                        CloneProfileData(profileCache[currentName], ref clone);
 
-                    profileCache.Remove(currentName);
-                    profileCache.Add(newName, clone);
+                        profileCache.Remove(currentName);
+                        profileCache.Add(newName, clone);
+                    }
 
                     // An existing entry for newName is removed first so the list never holds the
                     // name twice.

@@ -155,11 +155,11 @@ namespace GfxUI.Display
             {
                 bool bCollageEnabled = false;
                 DisplayConfig.GetCollageEnableStatus(ref bCollageEnabled);
-                // Collage mode with collage disabled in the driver stops here;
-                // _isResetModeInProgress then stays set until the next full reset.
+                // Collage mode with collage disabled in the driver stops here.
                 if (bCollageEnabled == false)
                 {
                     MultipleDisplaysWindowInstance.OnConfigurationChanged();
+                    _isResetModeInProgress = false;
                     return;
                 }
             }

@@ -200,10 +200,10 @@ namespace GfxUI.Options
             {
                 OptionsMainPage.UpdateRestoreDefaultStatus(false);
                 // When enabled, Restore Defaults is offered only if some slot differs from its
-                // default. The check reads wndhkSettings even though the guard tests hkSettings.
+                // default. wndhkSettings stays null until the hotkeys are first read.
                 for (uint uiCount = 0; uiCount < MAX_HOTKEY_COUNT; uiCount++)
                 {
-                    if ((hkSettings != null) &&
+                    if ((wndhkSettings != null) &&
                         (wndhkSettings.HotKeys[uiCount].CurrentActionID != wndhkSettings.HotKeys[uiCount].DefaultActionID))
                     {
                         OptionsMainPage.UpdateRestoreDefaultStatus(true);
@@ -1093,7 +1093,7 @@ namespace GfxUI.Options
         {
             if (hotkeyEnable.Equals(Utils.LoadResource("Enable")))
             {
-                if (listManageHotkeys != null && hkSettings != null)
+                if (listManageHotkeys != null && wndhkSettings != null)
                 {
                     ShowHotkeyControls(true);
                     wndhkSettings.HotkeysEnabledInt = 1;
@@ -1117,7 +1117,7 @@ namespace GfxUI.Options
             }
             else
             {
-                if (listManageHotkeys != null && hkSettings != null)
+                if (listManageHotkeys != null && wndhkSettings != null)
                 {
                     ShowHotkeyControls(false);
                     wndhkSettings.HotkeysEnabledInt = 0;

@@ -874,7 +874,7 @@ namespace GfxUI.Options
         public bool IsPreferencesUpdated()
         {
             bool result = false;
-            // The checks stop at the first field that differs. Any difference among these nine
+            // The checks stop at the first field that differs. Any difference among these ten
             // fields counts as a change.
             if (_backup_prefinfo.PrefInfo.bGlobalNotification != _preferences.PrefInfo.bGlobalNotification)
             {
@@ -909,6 +909,10 @@ namespace GfxUI.Options
                 result = true;
             }
             else if (_backup_prefinfo.PrefInfo.bGaming != _preferences.PrefInfo.bGaming)
+            {
+                result = true;
+            }
+            else if (_backup_prefinfo.PrefInfo.lockDisplayConfigDetails.bEnable != _preferences.PrefInfo.lockDisplayConfigDetails.bEnable)
             {
                 result = true;
             }

@@ -1001,7 +1001,7 @@ namespace GfxUI.Profiles
                             // A user profile that matches the live settings cannot be saved again,
                             // so Save stays off for it. Current settings and presets keep Save on
                             // so they can be stored under a new name.
-                            this.UpdateButton(this.SaveButton, false);
+                            this.UpdateButton(this.OptionsMainPage.saveButton, false);
                         }
                     }
                 }
@@ -1472,7 +1472,7 @@ namespace GfxUI.Profiles
             // A content change enables Save only while there is no pending apply.
             if (!this.ApplyButton.IsEnabled)
             {
-                this.UpdateButton(this.SaveButton, true);
+                this.UpdateButton(this.OptionsMainPage.saveButton, true);
             }
         }
 

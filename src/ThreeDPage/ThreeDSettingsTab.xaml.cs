@@ -184,6 +184,8 @@ namespace GfxUI.ThreeDPage
                 // The wait cursor is cleared in BackGroundAppSearcher_Completed once the list has
                 // been rebuilt.
                 Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
+                // Each scan lists the applications afresh, so one that is gone leaves the list.
+                applicationDescriptions.Clear(); applicationPaths.Clear();
                 // disable worker progress report as EA game list take few seconds to get loaded .. thats why. 
                 backGroundAppSearcher.WorkerReportsProgress = false;
                 backGroundAppSearcher.WorkerSupportsCancellation = true;
@@ -475,9 +477,8 @@ namespace GfxUI.ThreeDPage
         private void RemoveDuplicateItems()
         {
             
-            // Matching is by substring of the description. An entry whose description is contained
-            // in an already kept description is treated as a duplicate, and the first occurrence
-            // wins. For example, if "Game" comes after "Game Deluxe", "Game" is dropped.
+            // An entry whose description equals an already kept description is a duplicate, and
+            // the first occurrence wins.
             foreach (AppInfo applicationPath in tempAppList)
             {
                 if(finalAppList.Count != 0)
@@ -485,7 +486,7 @@ namespace GfxUI.ThreeDPage
                     bool isAppInfoPresent = false;
                     foreach (AppInfo appInfo in finalAppList)
                     {
-                        if (appInfo.AppDescription.Contains(applicationPath.AppDescription))
+                        if (appInfo.AppDescription.Equals(applicationPath.AppDescription))
                         {
                             isAppInfoPresent = true;
                             break;
@@ -1609,14 +1610,14 @@ namespace GfxUI.ThreeDPage
             GfxMessageBoxResult userResponse = default(GfxMessageBoxResult);
 
                         
-            // A prompt appears only while edits are pending. "No" keeps the page open, and "Yes"
-            // drops the edits through OnCancel before leaving.
+            // A prompt appears only while edits are pending. "No", or a dismissed dialog (Cancel or
+            // None), keeps the page open, and "Yes" drops the edits through OnCancel before leaving.
             if (applyButton.IsEnabled)
             {
                 userResponse = GfxMessageBoxControl.ShowDialogMe(this, WindowStartupLocation.CenterOwner,
                     strApplyMessage, strApplyTitle, GfxMessageBoxImage.QUESTION, GfxMessageBoxButton.YESNO,
                     new List<string> { Utils.LoadResource("Yes"), Utils.LoadResource("No") }, false, 0, "");
-                if (GfxMessageBoxResult.NO == userResponse)
+                if (GfxMessageBoxResult.NO == userResponse || GfxMessageBoxResult.Cancel == userResponse || GfxMessageBoxResult.None == userResponse)
                 {
                     exitChangesMade = false;
                 }

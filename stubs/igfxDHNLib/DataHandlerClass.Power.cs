@@ -67,10 +67,8 @@ namespace igfxDHNLib
             return plan >= CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME && plan <= CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE;
         }
 
-        public int IsConnectedStandbyEnabled
-        {
-            get { return 0; }
-        }
+        /// <summary>0: the machine has no modern standby; 1 (set by a test) simulates one that has.</summary>
+        public int IsConnectedStandbyEnabled { get; set; }
 
         /// <summary>0: the machine runs on AC.</summary>
         public int IsCurrentDC

@@ -196,6 +196,20 @@ namespace GfxUI.Tests
             Assert.Equal(1, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
         }
 
+        [Fact]
+        public void Colour_ProfileLoad_KeepsTheUsersPendingColorimetryChoice()
+        {
+            DisplayColor colour = new DisplayColor();
+            colour.SetColorData(new _CUI_COLOR_DEVICES { Device = ReadColor() });
+            colour.SetColorimetry(true, true);
+            _CUI_COLOR_DEVICES profile = new _CUI_COLOR_DEVICES { Device = ReadColor() };
+            profile.Device[0].Colorimetry.bEnablePreference = 0;
+            profile.Device[0].Colorimetry.bSetColorimetry = 0;
+            colour.SetColorData(profile);
+            Assert.Equal(1, colour.GetColorimetry().bEnablePreference);
+            Assert.Equal(1, colour.GetColorimetry().bSetColorimetry);
+        }
+
         // Job 3: custom resolutions ---------------------------------------------------------
 
         [Fact]

@@ -191,6 +191,29 @@ namespace GfxUI.Tests
             }
         }
 
+        // Power under modern standby: the one (Balanced) plan takes a global feature change, and
+        // Apply stores it.
+        [Fact]
+        public void ModernStandbyFeatureChangeIsAppliedToItsOnePlan()
+        {
+            uint savedState = PowerInfo.currUiPowerState;
+            IgfxDH.DataHandler.IsConnectedStandbyEnabled = CUIExternalAPIs.CUI_CONNECTED_STANDBY_ENABLED;
+            PowerInfo power = LoadPower(AC);
+            try
+            {
+                bool psr = power.IsPSREnabled();
+                power.SetPSRStatus(!psr);
+                power.ApplyPowerSettings();
+                Assert.Equal(!psr, LoadPower(AC).IsPSREnabled());
+            }
+            finally
+            {
+                power.RestoreCurrentSettingsFromBackup();
+                IgfxDH.DataHandler.IsConnectedStandbyEnabled = 0;
+                PowerInfo.SetUICurrentPowerState(savedState);
+            }
+        }
+
         // Power: Save profile stores the edited plans and active plans (mask 16); selecting the
         // profile loads them as pending edits, not yet applied.
         [Fact]
@@ -255,6 +278,9 @@ namespace GfxUI.Tests
                 Assert.Equal("Mgp Game", read.GetApplicationName(exe));
                 Assert.Contains(exe, read.GetApplicationExeListWithProfile());
                 Assert.True(read.SelectedGlobalSettings.ApplicationProfileExist);
+                // Listing a profiled game by its name leaves the page's baseline alone.
+                Assert.Equal("Mgp Game", original.GetApplicationName(exe));
+                Assert.False(original.IsAppSettingsChanged());
 
                 read.SelAppSettings.DeleteAppProfile(exe);
                 Assert.DoesNotContain(exe, new D3D().GetApplicationExeListWithProfile());

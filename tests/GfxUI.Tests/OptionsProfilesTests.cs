@@ -189,6 +189,29 @@ namespace GfxUI.Tests
         }
 
         [Fact]
+        public void ProfileRenamedAfterADisplayChangeClearedTheCacheIsListedUnderItsNewName()
+        {
+            const string name = "opt test uncached", renamed = "opt test uncached renamed";
+            try
+            {
+                SaveFromCurrent(name, VideoMask, _CUI_PROFILE_TRIGGER._CUI_PROFILE_TRIGGER_NONE);
+                Read(name);
+                // As the main window does on WM_DISPLAYCHANGE, e.g. after a previewed collage.
+                Profiles.ClearProfileCache();
+
+                Assert.True(Profiles.RenameProfile(name, renamed));
+                Assert.DoesNotContain(name, Names());
+                Assert.Contains(renamed, Names());
+                Assert.Equal(VideoMask, Read(renamed).Settings.ValidFeatureMask);
+            }
+            finally
+            {
+                Profiles.DeleteProfile(name);
+                Profiles.DeleteProfile(renamed);
+            }
+        }
+
+        [Fact]
         public void ExportedProfilesImportBackByNameAndANameClashIsReported()
         {
             const string kept = "opt test kept", gone = "opt test gone";
