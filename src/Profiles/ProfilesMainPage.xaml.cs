@@ -966,10 +966,8 @@ namespace GfxUI.Profiles
                 // the selection falls back to current settings, which raises this handler again.
                 if (ProfileUtils.CanProceedWithApproximatedData(ref _selectedProfileData.Settings,_selectedProfileData.Settings.AvailableFeatureMask , this))
                 {
-                    // The trigger combo is reset before InitTriggerControl clears and refills it.
-                    // The real trigger of the profile is then selected at the end of
-                    // InitTriggerControl.
-                    comboBoxProfileTrigger.SelectedItem = Utils.LoadResource("ProfileTriggerNone");
+                    // InitTriggerControl clears and refills the trigger combo, then selects the
+                    // profile's own trigger.
                     InitTriggerControl(ref this._selectedProfileData);
 
                     mTotalAppTriggers = DataHandler.Profiles.NumberOfApplicationTriggers();

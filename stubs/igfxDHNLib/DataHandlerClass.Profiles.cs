@@ -56,7 +56,8 @@ namespace igfxDHNLib
             d.Settings.AvailableFeatureMask = ProfileAll;
             d.Settings.ValidFeatureMask = ProfileAll;
             d.Settings.Trigger = _CUI_PROFILE_TRIGGER.CUI_TRIGGER_NONE;
-            d.Settings.PowerStatus = _CUI_PROFILE_POWER_STATUS._CUI_PROFILE_POWER_STATUS_BOTHAC_DC;
+            // The live settings carry the power source the machine runs on now.
+            d.Settings.PowerStatus = (_CUI_PROFILE_POWER_STATUS)PowerSource(0);
             d.DisplayInfo.Topology = Clone(current.systemTopology);
             d.DisplayInfo.ColorInfo = CurrentColorInfo();
             d.VideoInfo.color = videoColor;
