@@ -1384,9 +1384,9 @@ namespace GfxUI.ThreeDPage
             {
                 // These are the global defaults tested by
                 // UpdateRestoreDefaultButtonForGloablSettings: optimal mode enabled, adaptive sync
-                // at the driver's default, adaptive tessellation off.
+                // enabled, adaptive tessellation off.
                 radioButtonAIL.Select(str3DEnable);
-                radioButtonAdaptiveSync.Select(d3DInfo.SelectedGlobalSettings.AdaptiveSyncDefault ? str3DEnable : str3DDisable);
+                radioButtonAdaptiveSync.Select(str3DEnable);
                 radioButtonAdaptiveTess.Select(str3DDisable);
                 UpdateRestoreDefaultButtonForGloablSettings();
             }

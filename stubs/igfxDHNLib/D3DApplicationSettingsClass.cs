@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 
 namespace igfxDHNLib
 {
@@ -12,6 +13,10 @@ namespace igfxDHNLib
     public class D3DApplicationSettingsClass
     {
         private const string NoGame = "NoGameAvailable";
+        private const uint ScanComplete = 5942;
+
+        // The program's main window title (Utils.CUIWindowName), by which the program finds it too.
+        private const string CuiWindowName = "Intel(R) Graphics Control Panel";
 
         private class Record
         {
@@ -50,7 +55,7 @@ namespace igfxDHNLib
 
         public _CUI_D3D_CMAA CMAADefault
         {
-            get { return _CUI_D3D_CMAA.CUI_D3D_CMAA_USE_APP_SETTINGS; }
+            get { return _CUI_D3D_CMAA.CUI_D3D_CMAA_MIN; }
         }
 
         public _CUI_D3D_MSAA MSAADefault
@@ -80,9 +85,10 @@ namespace igfxDHNLib
             }
         }
 
+        /// <summary>The known games' exe names in lower case, as the program's scan compares them.</summary>
         public string[] MasterGameExeList
         {
-            get { return new List<string>(knownGames.Keys).ToArray(); }
+            get { return new List<string>(knownGames.Keys).ConvertAll(exe => exe.ToLowerInvariant()).ToArray(); }
         }
 
         public void Get(string exe)
@@ -126,10 +132,20 @@ namespace igfxDHNLib
             records.Remove(exe ?? "");
         }
 
-        /// <summary>The known games are fixed on this machine; nothing to scan.</summary>
+        /// <summary>
+        /// The known games are fixed on this machine, so the scan is done at once: like the driver,
+        /// it then posts SCAN_3D_APPLICATION_COMPLETE to the program's main window.
+        /// </summary>
         public void ScanInstalledApplications()
         {
+            PostMessageW(FindWindowW(null, CuiWindowName), ScanComplete, IntPtr.Zero, IntPtr.Zero);
         }
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr FindWindowW(string className, string windowName);
+
+        [DllImport("user32.dll")]
+        private static extern bool PostMessageW(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
         private static string FormalNameOf(string exe)
         {

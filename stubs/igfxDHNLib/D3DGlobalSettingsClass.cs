@@ -4,7 +4,7 @@ namespace igfxDHNLib
     /// <summary>The global 3D settings: Get() reads the stored record, Set() stores this instance's values.</summary>
     public class D3DGlobalSettingsClass
     {
-        private static bool storedAdaptiveSync;
+        private static bool storedAdaptiveSync = true;
         private static _CUI_D3D_AT storedTessellation = _CUI_D3D_AT.CUI_D3D_AT_DEFAULT;
         private static _CUI_D3D_AIL storedOptimalMode = _CUI_D3D_AIL.CUI_D3D_AIL_ENABLE;
         private static bool storedProfileExist;
@@ -16,7 +16,7 @@ namespace igfxDHNLib
 
         public bool AdaptiveSyncDefault
         {
-            get { return false; }
+            get { return true; }
         }
 
         /// <summary>The DisplayPort monitor supports a variable refresh rate.</summary>

@@ -8,21 +8,25 @@ namespace igfxDHNLib
         private const uint PowerDC = 1, PowerAC = 2;
         private const uint FeatureDpst = 8, FeaturePsr = 32, FeatureDrrs = 64, FeatureEblg = 256;
         private const uint PowerCapability = FeatureDpst | FeaturePsr | FeatureDrrs | FeatureEblg;
-        private const uint FeaturesTiedToPlan = FeatureDpst | FeatureDrrs;
+        private const uint FeaturesTiedToPlan = FeatureDpst | FeaturePsr;
 
         private readonly Dictionary<uint, _CUI_POWER_CONSERVATION_DATA> powerData = new Dictionary<uint, _CUI_POWER_CONSERVATION_DATA>();
         private readonly Dictionary<uint, CUI_POWER_PLAN_ENUM> activePlan = new Dictionary<uint, CUI_POWER_PLAN_ENUM>();
 
-        /// <summary>Each source starts on Balanced; battery saving features grow from max performance to max battery.</summary>
+        /// <summary>
+        /// Each source starts on Balanced; the plan-tied features grow from max performance to max
+        /// battery, and a global feature (DRRS on battery) is the same in every plan.
+        /// </summary>
         private void InitPower()
         {
             foreach (uint source in new uint[] { PowerDC, PowerAC })
             {
+                uint global = source == PowerDC ? FeatureDrrs : 0;
                 activePlan[source] = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_BALANCED;
-                powerData[PowerKey(source, CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME)] = NewPowerData(CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME, PowerCapability, 5);
+                powerData[PowerKey(source, CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME)] = NewPowerData(CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME, FeatureDpst | FeaturePsr | global, 5);
                 powerData[PowerKey(source, CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_BALANCED)] = NewPowerData(CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_BALANCED,
-                    source == PowerDC ? FeatureDpst | FeaturePsr | FeatureDrrs : FeaturePsr, 3);
-                powerData[PowerKey(source, CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE)] = NewPowerData(CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE, FeaturePsr, 1);
+                    source == PowerDC ? FeatureDpst | FeaturePsr | global : FeaturePsr, 3);
+                powerData[PowerKey(source, CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE)] = NewPowerData(CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE, FeaturePsr | global, 1);
             }
         }
 

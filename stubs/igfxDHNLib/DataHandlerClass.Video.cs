@@ -57,7 +57,10 @@ namespace igfxDHNLib
             q.Sharpness = VideoValue(44, 0, 63, 1);
             q.SkinTone = VideoValue(3, 0, 9, 1);
             q.bFilmModeDetection = q.bEnableFMDDef = 1;
+            // Sharpness and noise reduction start in driver auto mode (enabled, optimal).
+            q.bEnableNoiseReduction = q.bEnableNoiseReductionDef = 1;
             q.bEnableDenoiseAutoDetect = q.bEnableDenoiseAutoDetectDef = 1;
+            q.bEnableSharpness = q.bEnableSharpnessDef = 1;
             q.bOptimalSharpness = q.bOptimalSharpnessDef = 1;
             return q;
         }

@@ -9,7 +9,7 @@ namespace GfxUI.Tests
     public class MediaPower3DGamingTests
     {
         private const uint PowerMask = 16;
-        private const int Dpst = 8, Psr = 32;
+        private const int Dpst = 8, Psr = 32, Drrs = 64;
         private const CUI_POWER_PLAN_ENUM MaxBattery = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_BATTERY_TIME;
         private const CUI_POWER_PLAN_ENUM Balanced = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_BALANCED;
         private const CUI_POWER_PLAN_ENUM MaxPerf = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE;
@@ -164,25 +164,33 @@ namespace GfxUI.Tests
             }
         }
 
-        // Power: a global feature (PSR here) is one setting for every plan, so a change lands in
-        // all three plans; the page places it in the global panel only (AddFeaturesToStackPanel).
+        // Power: a global feature (DRRS here) is one setting for every plan. It reads the same
+        // whichever plan "Change settings for" shows, since the page refreshes only the plan-tied
+        // PSR and DPST there, and a change lands in all three plans; the page places it in the
+        // global panel only (AddFeaturesToStackPanel).
         [Fact]
-        public void GlobalPowerFeatureIsSetForEveryPlanAndIsNotPlanTied()
+        public void GlobalPowerFeatureIsTheSameInEveryPlanAndIsNotPlanTied()
         {
             uint savedState = PowerInfo.currUiPowerState;
             try
             {
-                PowerInfo power = LoadPower(AC);
-                Assert.True(power.IsGlobalFeature(Psr, AC));
-                Assert.False(power.IsPowerPlanFeature(Psr, AC));
-                Assert.False(power.IsGlobalFeature(Dpst, AC));
+                PowerInfo power = LoadPower(DC);
+                Assert.True(power.IsGlobalFeature(Drrs, DC));
+                Assert.False(power.IsPowerPlanFeature(Drrs, DC));
+                Assert.True(power.IsPowerPlanFeature(Psr, DC));
+                Assert.False(power.IsGlobalFeature(Dpst, DC));
 
-                bool psr = power.IsPSREnabled();
-                power.SetPSRStatus(!psr);
+                bool drrs = power.IsDRRSEnabled();
+                foreach (string plan in new[] { "PowerPlanMaxBattery", "PowerPlanBalanced", "PowerPlanMaxPerf" })
+                {
+                    power.SetUIChangeSettingsPowerPlan(Utils.LoadResource(plan));
+                    Assert.Equal(drrs, power.IsDRRSEnabled());
+                }
+                power.SetDRRSStatus(!drrs);
                 foreach (CUI_POWER_PLAN_ENUM plan in new[] { MaxBattery, Balanced, MaxPerf })
                 {
-                    Assert.Equal(!psr, (Enabled(power, AC, plan) & Psr) != 0);
-                    Assert.True(power.IsPoweFeatureDataModified(AC, plan));
+                    Assert.Equal(!drrs, (Enabled(power, DC, plan) & Drrs) != 0);
+                    Assert.True(power.IsPoweFeatureDataModified(DC, plan));
                 }
             }
             finally
