@@ -1,6 +1,7 @@
 // Stand-in for the graphics driver's data handler (igfxDHNLib COM interop): system information, preferences, hot keys, registry values and OS checks.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 
 namespace igfxDHNLib
@@ -76,7 +77,7 @@ namespace igfxDHNLib
 
         public string ProcessorInfo
         {
-            get { return "Core i7-8650U CPU @ 1.90GHz"; }
+            get { return "Sim Core-2400 CPU @ 2.40GHz"; }
         }
 
         /// <summary>Processor speed in MHz.</summary>
@@ -100,9 +101,9 @@ namespace igfxDHNLib
         {
             info = new _CUI_ADAPTER_INFORMATION();
             info.disp_adapters = new CUI_ADAPTER[1];
-            info.disp_adapters[0].wCurrentDriverVersion = "26.20.100.7158";
-            info.disp_adapters[0].wVendorID = "8086";
-            info.disp_adapters[0].wDeviceID = "5917";
+            info.disp_adapters[0].wCurrentDriverVersion = "10.18.300.1234";
+            info.disp_adapters[0].wVendorID = "1AB0";
+            info.disp_adapters[0].wDeviceID = "0C01";
             info.disp_adapters[0].wHWRevisionID = "0007";
             CUI_MODE_INFO primary = current.systemTopology.pathInfo[0].modeInfo;
             info.disp_adapters[0].wCurrentGraphicsMode = primary.wSourceX + " x " + primary.wSourceY;
@@ -196,7 +197,36 @@ namespace igfxDHNLib
 
         public uint get_MessageToEM(uint message, uint wParam, uint lParam)
         {
+            // The event manager's part for the Gaming page: 1071 (optimize) and 1072 (restore)
+            // apply a title's settings (wParam is the title id) and record its status in the
+            // per-user status.txt the tiles read. Other requests do nothing.
+            if (message == 1071 || message == 1072)
+            {
+                WriteGameStatus(wParam.ToString(), message == 1071 ? 1 : 0);
+            }
             return 0;
+        }
+
+        // Sets the title's "<id>:<status>" line in Documents\GfxVendor\status.txt, keeping the other
+        // titles' lines; the folder and file are created when missing.
+        private static void WriteGameStatus(string titleId, int status)
+        {
+            string folderPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "GfxVendor");
+            string filePath = Path.Combine(folderPath, "status.txt");
+            Directory.CreateDirectory(folderPath);
+            List<string> lines = new List<string>();
+            if (File.Exists(filePath))
+            {
+                foreach (string line in File.ReadAllLines(filePath))
+                {
+                    if (!line.Contains(':') || line.Split(':')[0].Trim() != titleId)
+                    {
+                        lines.Add(line);
+                    }
+                }
+            }
+            lines.Add(titleId + ":" + status);
+            File.WriteAllLines(filePath, lines);
         }
 
         // Registry values (kept in memory) ------------------------------------------------------

@@ -1,0 +1,61 @@
+// Stand-in for the graphics driver's event manager dashboard: a hidden window that answers the Gaming page's rescan request.
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace EventManager
+{
+    internal static class Program
+    {
+        [STAThread]
+        private static void Main()
+        {
+            // The window is never shown; FindWindowW still finds it by its title.
+            DashboardWindow window = new DashboardWindow();
+            Application.Run();
+            GC.KeepAlive(window);
+        }
+    }
+
+    // A top-level, never-shown window titled "The Event Manager Dashboard" (the title
+    // Gaming_MainPage.LaunchRescan looks for).
+    internal sealed class DashboardWindow : NativeWindow
+    {
+        // The rescan request the Gaming page posts here.
+        private const int WM_RESCAN_GAMES = 1073;
+
+        // Posted to the program's main window when a rescan is done; it rebuilds the Gaming page.
+        private const int WM_REFRESH_UI_GAMING = 6032;
+
+        // The program's main window title, from Utils.CUIWindowName.
+        private const string CuiWindowName = "Intel(R) Graphics Control Panel";
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr FindWindowW(string lpClassName, string lpWindowName);
+
+        [DllImport("user32.dll")]
+        private static extern bool PostMessageW(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+
+        public DashboardWindow()
+        {
+            CreateParams createParams = new CreateParams();
+            createParams.Caption = "The Event Manager Dashboard";
+            CreateHandle(createParams);
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == WM_RESCAN_GAMES)
+            {
+                // Rescan done: tell the running program's main window, if there is one.
+                IntPtr mainWindow = FindWindowW(null, CuiWindowName);
+                if (mainWindow != IntPtr.Zero)
+                {
+                    PostMessageW(mainWindow, WM_REFRESH_UI_GAMING, IntPtr.Zero, IntPtr.Zero);
+                }
+                return;
+            }
+            base.WndProc(ref m);
+        }
+    }
+}
