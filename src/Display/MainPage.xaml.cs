@@ -385,8 +385,15 @@ namespace GfxUI.Display
                     {
                         Utils.CloneCollageConfiguration(previousCollageconfig, ref CollageSettingsWindowInstance.selectCollageconfig);
                         // A collage enabled from an off state (op "get") is undone by a disable.
-                        if (Utils.COLLAGE_OPERATION_GET == previousCollageconfig.dwCollageOp && Utils.COLLAGE_OPERATION_GET != CollageSettingsWindowInstance.currentCollageconfig.dwCollageOp) CollageSettingsWindowInstance.selectCollageconfig.dwCollageOp = Utils.COLLAGE_OPERATION_DISABLE;
+                        if (Utils.COLLAGE_OPERATION_GET == previousCollageconfig.dwCollageOp
+                            && Utils.COLLAGE_OPERATION_GET != CollageSettingsWindowInstance.currentCollageconfig.dwCollageOp)
+                        {
+                            CollageSettingsWindowInstance.selectCollageconfig.dwCollageOp = Utils.COLLAGE_OPERATION_DISABLE;
+                        }
                         CollageSettingsWindowInstance.OnApply();
+                        // The collage changes (or its undo) change the applied configuration, so
+                        // it is read again before the compare below.
+                        DataHandler.DisplayConfig.GetCurrentConfig(ref _currentConfig);
                     }
                     // The previous configuration is re-applied only if it differs from what is now
                     // applied. The true argument here differs from the forward apply.

@@ -13,7 +13,7 @@ namespace igfxDHNLib
     /// </summary>
     public partial class DataHandlerClass
     {
-        internal const uint PanelId = 0x0008;
+        internal const uint PanelId = 0x1000;
         internal const uint HdmiId = 0x0100;
         internal const uint DpId = 0x0200;
 

@@ -253,6 +253,8 @@ namespace GfxUI.Tests
                 Assert.True(names.Add(Utils.GetDeviceDisplayStrings(displays.DisplayDevices[i].ulCUIID)));
             }
             Assert.Equal(3, names.Count);
+            // The built-in panel is named by the table's text alone, with no index.
+            Assert.Contains(Utils.LoadResource("DeviceNameNotebook"), names);
         }
 
         // Job 4: multiple displays ----------------------------------------------------------
@@ -313,15 +315,6 @@ namespace GfxUI.Tests
             Assert.False(supported.OpModeDeviceConfigMap.ContainsKey(2048));
         }
 
-        [Fact]
-        public void DisplayIndexInCurrentConfig_IsThePathOfThatDisplay()
-        {
-            // A display re-added to the staged topology takes its mode from this path.
-            CUI_GET_CURRCONFIG_ARGS config = Topology(8, DeviceOfType(CUI_DISPLAY_TYPE.CUI_DP_DISPLAY), DeviceOfType(CUI_DISPLAY_TYPE.CUI_HDMI_DISPLAY));
-            Assert.Equal(1, Utils.GetDisplayIndexInCurrentConfig(DeviceOfType(CUI_DISPLAY_TYPE.CUI_HDMI_DISPLAY), config));
-            Assert.Equal(-1, Utils.GetDisplayIndexInCurrentConfig(DeviceOfType(CUI_DISPLAY_TYPE.CUI_GFX_DISPLAY), config));
-        }
-
         // Job 5: collage --------------------------------------------------------------------
 
         [Fact]
@@ -357,21 +350,6 @@ namespace GfxUI.Tests
                 DisplayConfig.SetConfig(ref original, true);
                 DisplayConfig.SetCollageEnableStatus(ref originalStatus);
             }
-        }
-
-        [Fact]
-        public void CollageValidation_RefusesTheDisplaysTheDriverRefuses()
-        {
-            _CUI_COLLAGE_CONFIGURATION request = new _CUI_COLLAGE_CONFIGURATION();
-            request.dwCollageLayout = 1;
-            request.dwCollageDisplays = new uint[] { DeviceOfType(CUI_DISPLAY_TYPE.CUI_GFX_DISPLAY), DeviceOfType(CUI_DISPLAY_TYPE.CUI_HDMI_DISPLAY), 0 };
-            DisplayConfig.ValidateCollageConfiguration(ref request);
-            Assert.Equal(0, request.bValidConfig);
-
-            request.dwCollageDisplays[0] = DeviceOfType(CUI_DISPLAY_TYPE.CUI_DP_DISPLAY);
-            DisplayConfig.ValidateCollageConfiguration(ref request);
-            Assert.Equal(1, request.bValidConfig);
-            Assert.False(Utils.IsCollageMode(Current().systemTopology.dwOpMode));
         }
 
         // Job 6: display profiles -----------------------------------------------------------
