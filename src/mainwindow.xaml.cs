@@ -1430,7 +1430,10 @@ namespace GfxUI
             if (optionsMainPage != null && currentPage == optionsMainPage)
             {
                 optionsMainPage.HotkeyManagerTab.OnHotKeysCancel(true);
-                if (optionsMainPage.ProfilesTab.IsVisible) optionsMainPage.ProfilesTab.HandleCancelProfile();
+                if (optionsMainPage.ProfilesTab.IsVisible)
+                {
+                    optionsMainPage.ProfilesTab.HandleCancelProfile();
+                }
             }
             if (profilesMainPage != null && currentPage == profilesMainPage)
             {

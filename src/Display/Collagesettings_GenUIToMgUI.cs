@@ -151,8 +151,17 @@ namespace GfxUI.Display
             // Only the layouts the driver's map offers for the chosen number of displays are
             // supported; a staged layout outside them is replaced by the default.
             bool bThreeDisplays = (int)GfxDisplayCollageModes.NumberOfDevicesForExtended == NumConnectedDevices;
-            SupportedCollageModes = (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedHorizontalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternal) ? (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeHorizontal : 0) |
-                                    (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedVerticalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternalVertical) ? (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeVertical : 0);
+            uint horizontalOpMode = bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedHorizontalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternal;
+            uint verticalOpMode = bThreeDisplays ? (uint)GfxDisplayCollageModes.OpModeExtendedVerticalExternal : (uint)GfxDisplayCollageModes.OpModeCollageDualExternalVertical;
+            SupportedCollageModes = 0;
+            if (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(horizontalOpMode))
+            {
+                SupportedCollageModes |= (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeHorizontal;
+            }
+            if (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(verticalOpMode))
+            {
+                SupportedCollageModes |= (UInt32)igfxLHMLib.GfxCollageModes.GraphicsCollageModeVertical;
+            }
 
             //Intialization of ui collage layout for unknown collage mode
             if (Utils.IsUnknownCollage(selectCollageconfig) || 0 == (SupportedCollageModes & selectCollageconfig.dwCollageLayout))

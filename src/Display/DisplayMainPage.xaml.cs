@@ -683,7 +683,10 @@ namespace GfxUI.Display
             try
             {
                 // The sub-windows outlive Unloaded, so their callbacks are registered only once.
-                if (_deviceCombos == null) RegisterCallBacks();
+                if (_deviceCombos == null)
+                {
+                    RegisterCallBacks();
+                }
                 InitDisplayProfiles();
             }
             catch (Exception)

@@ -1106,8 +1106,14 @@ namespace GfxUI.Media
 
         private void UpdateUIControls()
         {
-            if (IsProcampSupported()) UpdateProcampControls();
-            if (IsTCCSupported()) UpdateTccControls();
+            if (IsProcampSupported())
+            {
+                UpdateProcampControls();
+            }
+            if (IsTCCSupported())
+            {
+                UpdateTccControls();
+            }
             UpdateInputRangeControls();
         }
 

@@ -1177,11 +1177,20 @@ namespace GfxUI.Media
             // Update methods only reselect existing controls and refresh slider values, so a
             // feature whose Init method built no list or view model is skipped.
             UpdateSharpnessControls();
-            if (null != skinToneList) UpdateSkinToneControls();
+            if (null != skinToneList)
+            {
+                UpdateSkinToneControls();
+            }
             UpdateImageStabilizationControls();
-            if (IsDenoiseSupported()) UpdateDenoiseControls();
+            if (IsDenoiseSupported())
+            {
+                UpdateDenoiseControls();
+            }
             UpdateAceControls();
-            if (null != fmdList) UpdateFmdControls();
+            if (null != fmdList)
+            {
+                UpdateFmdControls();
+            }
         }
         #endregion
 

@@ -185,7 +185,8 @@ namespace GfxUI.ThreeDPage
                 // been rebuilt.
                 Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                 // Each scan lists the applications afresh, so one that is gone leaves the list.
-                applicationDescriptions.Clear(); applicationPaths.Clear();
+                applicationDescriptions.Clear();
+                applicationPaths.Clear();
                 // disable worker progress report as EA game list take few seconds to get loaded .. thats why. 
                 backGroundAppSearcher.WorkerReportsProgress = false;
                 backGroundAppSearcher.WorkerSupportsCancellation = true;

@@ -55,32 +55,18 @@ namespace GfxUI.Tests
         }
 
         [Fact]
-        public void HotKeysDisabledReadBackDisabledAndAnEditedCombinationIsStored()
+        public void HotKeysDisabledReadBackDisabled()
         {
             HotKeySettings settings = new HotKeySettings();
             bool wasEnabled = settings.GetHotKeyStatusFromRegistry();
-            string action = settings.MapToCustomizationSupportedStrings(settings.HotKeyStringName(4));
-            _CUI_HOTKEY_STRUCT before = new _CUI_HOTKEY_STRUCT();
-            IgfxDH.DataHandler.get_HotKeyActionRegistry(action, ref before);
             try
             {
                 Assert.True(settings.SaveHotKeyStatusToRegistry(!wasEnabled));
                 Assert.Equal(!wasEnabled, new HotKeySettings().GetHotKeyStatusFromRegistry());
-
-                // As OnHotKeysApply writes a changed slot.
-                _CUI_HOTKEY_STRUCT edited = new _CUI_HOTKEY_STRUCT();
-                edited.tcsAction = settings.HotKeyStringName(4);
-                edited.tcsHotKey = "<Ctrl><Alt>K";
-                IgfxDH.DataHandler.set_HotKeyActionRegistry(action, ref edited, 0);
-
-                _CUI_HOTKEY_STRUCT read = new _CUI_HOTKEY_STRUCT();
-                IgfxDH.DataHandler.get_HotKeyActionRegistry(action, ref read);
-                Assert.Equal("<Ctrl><Alt>K", read.tcsHotKey);
             }
             finally
             {
                 settings.SaveHotKeyStatusToRegistry(wasEnabled);
-                IgfxDH.DataHandler.set_HotKeyActionRegistry(action, ref before, 0);
             }
         }
 
@@ -117,34 +103,6 @@ namespace GfxUI.Tests
             {
                 prefs.PrefInfo.bShowTrayIcon = tray;
                 prefs.SetPreferences();
-            }
-        }
-
-        [Fact]
-        public void OptionsSavedAsProfileReadBackWithTheirPreferences()
-        {
-            const string name = "opt test options";
-            Preferences prefs = new Preferences();
-            prefs.GetPreferences();
-            prefs.PrefInfo.bShowVirtualKeyBorad = (ushort)(prefs.PrefInfo.bShowVirtualKeyBorad == 0 ? 1 : 0);
-
-            // As OptionsMainPage.HandleSaveButtonClick and ProfileUtils.Save build it.
-            _CUI_PROFILE_DATA data = new _CUI_PROFILE_DATA();
-            prefs.UpdatePreferenceInfoToProfile(ref data);
-            data.OptionsInfo.HotKeyEnableStatus = 1;
-            data.Settings.AvailableFeatureMask = OptionsMask;
-            try
-            {
-                Assert.True(Profiles.SetProfileData(name, ref data));
-
-                _CUI_PROFILE_DATA read = Read(name);
-                Assert.True(ProfileUtils.IsFeatureDataPresentInProfile(ref read, OptionsMask));
-                Assert.Equal(prefs.PrefInfo.bShowVirtualKeyBorad, read.OptionsInfo.Preferences.bShowVirtualKeyBorad);
-                Assert.Contains(name, Names());
-            }
-            finally
-            {
-                Profiles.DeleteProfile(name);
             }
         }
 

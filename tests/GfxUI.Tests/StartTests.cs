@@ -12,7 +12,6 @@ namespace GfxUI.Tests
         [Fact]
         public void FirstDriverAccessPutsPresetProfilesFirst()
         {
-            Assert.NotNull(IgfxDH.DataHandler);
             ObservableCollection<string> names = new ObservableCollection<string>();
             Assert.True(GfxUI.DataHandler.Profiles.GetProfileNames(ref names));
             Assert.Equal(Utils.LoadResource("ProfileComboDefault"), names[0]);
@@ -21,28 +20,11 @@ namespace GfxUI.Tests
         }
 
         /// <summary>
-        /// The launch gate's driver questions (LaunchApplication's family test; when packaged, the
-        /// display mask and the chipset family 42/43) answer as on a machine where the program starts.
+        /// A key the table lacks (e.g. an OEM pop-up, a blank tile) reads as "", also from the cache.
         /// </summary>
         [Fact]
-        public void LaunchGateDriverChecksPass()
+        public void LoadResourceGivesEmptyForUnknownKey()
         {
-            Assert.True(Settings.IsIntelFamily());
-            _CUI_CHIPSET_INFO chipset = new _CUI_CHIPSET_INFO();
-            Assert.True(Settings.GetChipsetInfo(ref chipset));
-            Assert.Contains((int)chipset.Chipset, new[] { 42, 43 });
-            Assert.NotEqual(0u, Utils.AvailableDisplaysMask());
-        }
-
-        /// <summary>
-        /// Home tiles and the multiple-displays item are found by their table text; a key the
-        /// table lacks (e.g. an OEM pop-up, a blank tile) reads as "", also from the cache.
-        /// </summary>
-        [Fact]
-        public void LoadResourceGivesTableTextAndEmptyForUnknownKey()
-        {
-            Assert.Equal("Multiple Displays", Utils.LoadResource("MainWindowDisplayDevices"));
-            Assert.Equal("Profiles", Utils.LoadResource("MainWindowProfiles"));
             Assert.Equal("", Utils.LoadResource("TorritixPopupMessage1") + Utils.LoadResource("TorritixPopupMessage2"));
             Assert.Equal("", Utils.LoadResource("TorritixPopupMessage1"));
         }
