@@ -391,8 +391,8 @@ namespace GfxUI.Display
                             CollageSettingsWindowInstance.selectCollageconfig.dwCollageOp = Utils.COLLAGE_OPERATION_DISABLE;
                         }
                         CollageSettingsWindowInstance.OnApply();
-                        // The collage changes (or its undo) change the applied configuration, so
-                        // it is read again before the compare below.
+                        // Enabling or disabling collage changes the applied configuration, so it is
+                        // read again before the compare below.
                         DataHandler.DisplayConfig.GetCurrentConfig(ref _currentConfig);
                     }
                     // The previous configuration is re-applied only if it differs from what is now

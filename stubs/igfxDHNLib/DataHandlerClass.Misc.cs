@@ -1,4 +1,4 @@
-// Stand-in for the graphics driver's data handler (igfxDHNLib COM interop): system information, preferences, hot keys, registry values and OS checks.
+// Stand-in for the graphics driver's data handler (igfxDHNLib COM interop): system information, preferences, hot keys, event manager requests, registry values and OS checks.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,9 +197,9 @@ namespace igfxDHNLib
 
         public uint get_MessageToEM(uint message, uint wParam, uint lParam)
         {
-            // The event manager's part for the Gaming page: 1071 (optimize) and 1072 (restore)
-            // apply a title's settings (wParam is the title id) and record its status in the
-            // per-user status.txt the tiles read. Other requests do nothing.
+            // The event manager's part for the Gaming page: after 1071 (optimize) or 1072 (restore)
+            // of a title (wParam is its id), its status is recorded in the per-user status.txt the
+            // tiles read. Other requests do nothing.
             if (message == 1071 || message == 1072)
             {
                 WriteGameStatus(wParam.ToString(), message == 1071 ? 1 : 0);
