@@ -1,5 +1,6 @@
 // Stand-in for the graphics driver's event manager dashboard: a hidden window that answers the Gaming page's rescan request.
 using System;
+using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -10,7 +11,7 @@ namespace EventManager
         [STAThread]
         private static void Main()
         {
-            // The window is never shown; FindWindowW still finds it by its title.
+            // The window is never shown; the Gaming page still finds it by its title.
             DashboardWindow window = new DashboardWindow();
             Application.Run();
             GC.KeepAlive(window);
@@ -27,11 +28,8 @@ namespace EventManager
         // Posted to the program's main window when a rescan is done; it rebuilds the Gaming page.
         private const int WM_REFRESH_UI_GAMING = 6032;
 
-        // The program's main window title, from Utils.CUIWindowName.
-        private const string CuiWindowName = "Intel(R) Graphics Control Panel";
-
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr FindWindowW(string lpClassName, string lpWindowName);
+        // The program's process name (its AssemblyName).
+        private const string ProgramProcessName = "GfxUI";
 
         [DllImport("user32.dll")]
         private static extern bool PostMessageW(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
@@ -48,10 +46,13 @@ namespace EventManager
             if (m.Msg == WM_RESCAN_GAMES)
             {
                 // Rescan done: tell the running program's main window, if there is one.
-                IntPtr mainWindow = FindWindowW(null, CuiWindowName);
-                if (mainWindow != IntPtr.Zero)
+                foreach (Process program in Process.GetProcessesByName(ProgramProcessName))
                 {
-                    PostMessageW(mainWindow, WM_REFRESH_UI_GAMING, IntPtr.Zero, IntPtr.Zero);
+                    IntPtr mainWindow = program.MainWindowHandle;
+                    if (mainWindow != IntPtr.Zero)
+                    {
+                        PostMessageW(mainWindow, WM_REFRESH_UI_GAMING, IntPtr.Zero, IntPtr.Zero);
+                    }
                 }
                 return;
             }

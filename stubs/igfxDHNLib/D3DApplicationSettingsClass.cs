@@ -1,6 +1,7 @@
 // Stand-in for the graphics driver's data handler (igfxDHNLib COM interop): 3D settings per application (exe), shared by every instance.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -14,9 +15,6 @@ namespace igfxDHNLib
     {
         private const string NoGame = "NoGameAvailable";
         private const uint ScanComplete = 5942;
-
-        // The program's main window title (Utils.CUIWindowName), by which the program finds it too.
-        private const string CuiWindowName = "Intel(R) Graphics Control Panel";
 
         private class Record
         {
@@ -138,11 +136,8 @@ namespace igfxDHNLib
         /// </summary>
         public void ScanInstalledApplications()
         {
-            PostMessageW(FindWindowW(null, CuiWindowName), ScanComplete, IntPtr.Zero, IntPtr.Zero);
+            PostMessageW(Process.GetCurrentProcess().MainWindowHandle, ScanComplete, IntPtr.Zero, IntPtr.Zero);
         }
-
-        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr FindWindowW(string className, string windowName);
 
         [DllImport("user32.dll")]
         private static extern bool PostMessageW(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
