@@ -124,6 +124,8 @@ namespace GfxUI
             }
             catch (Exception)
             {
+                Application.Current.Shutdown();
+                return;
             }
 
             NotifyStarter();
