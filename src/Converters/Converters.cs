@@ -40,7 +40,7 @@ namespace GfxUI.Converters
                 }
                 // The value is formatted invariantly so the later invariant parses read it back
                 // the same way, e.g. 2.5 stays "2.5" rather than "2,5".
-                expression_7_8 = expression_7_8.Replace("@VALUE", System.Convert.ToString(value, CultureInfo.InvariantCulture));
+                expression_7_8 = expression_7_8.Replace("@VALUE", FormatOperand(System.Convert.ToString(value, CultureInfo.InvariantCulture)));
 
                 // Getting all the numbers provided in the expression
 
@@ -73,6 +73,20 @@ namespace GfxUI.Converters
                       System.Globalization.CultureInfo culture)
         {
             throw new NotImplementedException();
+        }
+
+        private static string FormatOperand(string text)
+        {
+            if (text.StartsWith("-"))
+            {
+                return "(0-" + FormatOperand(text.Substring(1)) + ")";
+            }
+            int exp = text.IndexOf("E-", StringComparison.Ordinal);
+            if (exp >= 0)
+            {
+                return "(" + text.Substring(0, exp) + "/1E" + text.Substring(exp + 2) + ")";
+            }
+            return text;
         }
 
         /// <summary>
@@ -190,6 +204,7 @@ namespace GfxUI.Converters
                     {
                         // The bracketed group is reduced first into numbers[index + 1], so the
                         // operator can then combine it with numbers[index].
+                        expression = expression.Remove(0, str.Length);
                         EvaluateExpression(ref expression, ref numbers, index + 1);
                     }
 
