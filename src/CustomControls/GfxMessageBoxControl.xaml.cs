@@ -162,6 +162,7 @@ namespace GfxUI.CustomControls
         {
             // set private variables
             this.Button = button;
+            this.Image = img;
             // Must be set before the label and load handler read it, since both branch on it.
             this.timerOn = timerOn;
             // set public variables
