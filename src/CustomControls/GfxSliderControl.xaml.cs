@@ -272,7 +272,7 @@ namespace GfxUI.CustomControls
         {
             get
             {
-                if (Title != null || Title.Equals(""))
+                if (Title == null || Title.Equals(""))
                     return 0.0;
                 return 1.0;
             }
@@ -282,7 +282,7 @@ namespace GfxUI.CustomControls
         {
             get
             {
-                if (Title != null || Title.Equals(""))
+                if (Title == null || Title.Equals(""))
                     return 2.0;
                 return 1.0;
             }
