@@ -145,6 +145,7 @@ namespace GfxUI.CustomControls
                     // The width is recomputed in unscaled units after scaleUI. For example, an
                     // ActualWidth of 600 at scale 1.5 gives 600 / 1.5 - 40 = 360.
                     ProfilesList.Width = (ActualWidth / scale) - ListWidthOffset;
+                    TextView.Width = (ActualWidth / scale) - ListWidthOffset;
                 }
             }
             
