@@ -285,6 +285,7 @@ namespace GfxUI.DataHandler
                         // An empty slot writes not-available strings at the current index but does
                         // not advance nDisplays, so a later real display overwrites them.
                         GetNotAvailableStrings(ref Info);
+                        continue;
                     }
                     else
                     {
@@ -643,8 +644,8 @@ namespace GfxUI.DataHandler
 
         /// <summary>
         /// Reads EDID block 0. If the extension flag's low bit is set, it reads again with
-        /// dwEDIDBlock = 1 into the same struct, so the returned data and bRet reflect the
-        /// extension block, not the base block.
+        /// dwEDIDBlock = 1 into a separate struct, so the returned data and bRet reflect the
+        /// base block.
         /// </summary>
         public _CUI_EDID_INFO GetEdidInfo(uint devId, ref bool bRet)
         {
@@ -663,9 +664,10 @@ namespace GfxUI.DataHandler
                 int ExtensionFlag = pInfo.Edid.V1Data.ucEDID_ExtensionFlag & 0x01;
                 if (1 == ExtensionFlag)
                 {
-                    pInfo.dwEDIDBlock = 1;
+                    _CUI_EDID_INFO extInfo = new _CUI_EDID_INFO();
+                    extInfo.dwEDIDBlock = 1;
 
-                    result = IgfxDH.DataHandler.get_EDIDV1Data(devId, ref pInfo);
+                    result = IgfxDH.DataHandler.get_EDIDV1Data(devId, ref extInfo);
 
                     bRet = (pInfo.ErrorInfo.bErrorOccured == 1) ? false : true;
                 }
