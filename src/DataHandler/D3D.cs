@@ -78,7 +78,10 @@ namespace GfxUI.DataHandler
 
         public void Set3DInfo(string appExe)
         {
-            SelAppSettings.Set(appExe);
+            if (StrNoGame != appExe)
+            {
+                SelAppSettings.Set(appExe);
+            }
             SelectedGlobalSettings.Set();
         }
 
@@ -101,8 +104,8 @@ namespace GfxUI.DataHandler
                     SelectedGlobalSettings.ApplicationProfileExist = false;
                 }
             }
-            // The per-game set below runs even for the sentinel, so the per-game objects must
-            // already exist.
+            // The per-game set below is skipped for the sentinel; only the global settings are
+            // written then.
             Set3DInfo(appExeName);
         }
 
