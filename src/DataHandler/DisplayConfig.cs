@@ -553,6 +553,7 @@ namespace GfxUI.DataHandler
                                 }
                                 else// - Reset the ModeInfo list ,if mode already exists
                                 {
+                                    tempMode.ModeInfo.Clear();
                                     tempMode.U16HzRes = modeEnumArgs.modeInfo[loopCount].wSourceX;
                                     tempMode.U16VtRes = modeEnumArgs.modeInfo[loopCount].wSourceY;
                                 }
