@@ -111,7 +111,7 @@ namespace GfxUI.DataHandler
                     GetSubKeys(subKey, ref packageName, ref packages, ref exeNames, level + 1);
                 }
                 // Last level is the exe's and the properties
-                else if ((2 == level) && (!packages.Contains(packageName)))
+                else if ((2 == level) && (!packages.Contains(packageName)) && (!packages.Contains(packageName.Replace(' ', '.'))))
                 {
                     // Get Details
                     RegistryKey subKey = key.OpenSubKey(subkey, false); 
