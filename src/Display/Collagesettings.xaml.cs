@@ -441,15 +441,16 @@ namespace GfxUI.Display
                 _deviceCombos[i].SelectedIndex = -1;
             }
             List<igfxDHNLib.CUI_DEVICE_CONFIG> appliedConfigs = new List<igfxDHNLib.CUI_DEVICE_CONFIG>();
-            // The op mode is read before the map lookup. If it is 0, the lookup throws unless the
-            // map has that key.
+            // The op mode is read before the map lookup. An op mode of 0, or one the map lacks,
+            // fills no options.
             uint selectedOpMode = this.GetSelectedCollageOpMode();
 
             // Repopulate the display options for collage displays.
-            if (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey((uint)GfxDisplayCollageModes.OpModeCollageDualExternal))
+            if (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey((uint)GfxDisplayCollageModes.OpModeCollageDualExternal) &&
+                _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(selectedOpMode))
             {
-                // The presence check tests the dual key, but the list is read with the selected op
-                // mode.
+                // The presence check tests the dual key and the selected op mode, and the list is
+                // read with the selected op mode.
                 appliedConfigs = _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap[selectedOpMode];
 
                 foreach (igfxDHNLib.CUI_DEVICE_CONFIG config in appliedConfigs)
@@ -467,7 +468,8 @@ namespace GfxUI.Display
             }
             // With only two displays chosen, the third list is still filled from the chosen mode,
             // so the third picker has items.
-            if (((int)GfxDisplayCollageModes.NumberOfDevicesForCollage == NumConnectedDevices) && _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey((uint)GfxDisplayCollageModes.OpModeExtendedHorizontalExternal))
+            if (((int)GfxDisplayCollageModes.NumberOfDevicesForCollage == NumConnectedDevices) && _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey((uint)GfxDisplayCollageModes.OpModeExtendedHorizontalExternal) &&
+                _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(selectedOpMode))
             {
                 List<igfxDHNLib.CUI_DEVICE_CONFIG> appliedConfigsExtended = _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap[selectedOpMode];
 
@@ -718,7 +720,7 @@ namespace GfxUI.Display
             // Check If Combination is valid
             uint selectedOpMode = this.GetSelectedCollageOpMode();
 
-            if (this._isValidConfigs)
+            if (this._isValidConfigs && _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(selectedOpMode))
             {
                 // If every permutation of the available devices is valid, any choice is accepted
                 // without further checks.
@@ -737,7 +739,9 @@ namespace GfxUI.Display
             bool bSelectionOK = false;
             // The copy lets configurations that do not match this box's choice be dropped without
             // touching the driver's map.
-            List<igfxDHNLib.CUI_DEVICE_CONFIG> validConfigs = new List<igfxDHNLib.CUI_DEVICE_CONFIG>(_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap[selectedOpMode]);
+            List<igfxDHNLib.CUI_DEVICE_CONFIG> validConfigs = _displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(selectedOpMode) ?
+                new List<igfxDHNLib.CUI_DEVICE_CONFIG>(_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap[selectedOpMode]) :
+                new List<igfxDHNLib.CUI_DEVICE_CONFIG>();
             
             if (_displayMainPageInstance.SupportedConfig.OpModeDeviceConfigMap.ContainsKey(selectedOpMode))
             {
