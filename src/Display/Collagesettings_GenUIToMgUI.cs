@@ -1420,9 +1420,9 @@ namespace GfxUI.Display
                     // horizontal maximum.
                     bezelDisplayX2 = System.Convert.ToDouble(appliedCfg.bezelValues[1].lBezelX) * dpiX;
                     dispBoundaries[1].X = 2 * displayRotatedWidth + bezelDisplayX1 + (bezelDisplayX2 / 2.0f) + startPosition.X;
-                    // The start offset is added again on top of the first boundary, which already
-                    // includes it.
-                    dispBoundaries[1].Y = dispBoundaries[0].Y + startPosition.Y;
+                    // The second boundary shares the first boundary's Y, which already includes
+                    // the start offset.
+                    dispBoundaries[1].Y = dispBoundaries[0].Y;
                 }
             }
             // Set the vertical mode values
@@ -1437,9 +1437,9 @@ namespace GfxUI.Display
                 if ((uint)GfxVerticalCollageConfig.GfxVerticalCollageLayoutMaxMonitors < _displayMainPageInstance._currentConfig.systemTopology.dwNumOfPaths)
                 {
                     bezelDisplayX2 = System.Convert.ToDouble(appliedCfg.bezelValues[1].lBezelY) * dpiY;
-                    // The start offset is added again on top of the first boundary's X, which
-                    // already includes it.
-                    dispBoundaries[1].X = (dispBoundaries[0].X) + startPosition.X;
+                    // The second boundary shares the first boundary's X, which already includes
+                    // the start offset.
+                    dispBoundaries[1].X = (dispBoundaries[0].X);
                     dispBoundaries[1].Y = 2 * displayRotatedHeight + bezelDisplayX1 + (bezelDisplayX2 / 2.0f) + startPosition.Y;
                 }
             }
@@ -2104,9 +2104,11 @@ namespace GfxUI.Display
                 }
                 else
                 {
-                    // Non-digits are already filtered during input, so the text is expected to be
-                    // numeric here.
-                    value = System.Convert.ToInt32(textBoxBezel1.Text);
+                    // Text that is not a number fitting an int is ignored here.
+                    if (false == int.TryParse(textBoxBezel1.Text, out value))
+                    {
+                        return;
+                    }
 
                     if (true == Utils.IsHorizontalCollage(selectCollageconfig))
                     {
@@ -2160,7 +2162,10 @@ namespace GfxUI.Display
                 }
                 else
                 {
-                    value = System.Convert.ToInt32(textBoxBezel2.Text);
+                    if (false == int.TryParse(textBoxBezel2.Text, out value))
+                    {
+                        return;
+                    }
 
                     if (true == Utils.IsHorizontalCollage(selectCollageconfig))
                     {
