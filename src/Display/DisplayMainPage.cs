@@ -784,9 +784,9 @@ namespace GfxUI.Display
         /// </summary>
         public void MoveToPreviousMenuSelection()
         {
-            // Relies on previousMenuSelectionIndex still pointing at a valid entry. The
-            // equal-index guard in MenuSelectionChanged then leaves the index unchanged.
-            MenuSelectionChanged(previousMenuSelectionIndex);
+            // Relies on previousMenuSelectionIndex still pointing at a valid entry. The menu list
+            // is selected directly, so the equal-index guard in MenuSelectionChanged is not hit.
+            displayMenuList.Select(menuoptions[previousMenuSelectionIndex]);
         }
 
         #endregion
