@@ -512,11 +512,14 @@ namespace GfxUI.Display
                 return;
             }
 
-            // If nothing is selected, IndexOf returns -1, and casting that to uint stores
-            // 0xFFFFFFFF.
-            _advancedHDMISettings[DisplaySelectedIndex].dwQuantRange =
-                        (uint)DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.QRangeList
+            // If nothing is selected, IndexOf returns -1 and the stored range is left as it is.
+            int qRangeIndex = DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.QRangeList
                         .IndexOf(DisplaySettingsWindowInstance.DisplayGeneralSettingsControlInstance.AdvancedHDMIQRange.CurrentSelected());
+            if (qRangeIndex == -1)
+            {
+                return;
+            }
+            _advancedHDMISettings[DisplaySelectedIndex].dwQuantRange = (uint)qRangeIndex;
 
             UpdateApplyCancelSaveButtons(true);
         }
