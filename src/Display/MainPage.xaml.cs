@@ -412,13 +412,15 @@ namespace GfxUI.Display
                         WirelessDisplaySettingsTabInstance.OnCancel();
                 }
                 DisplaySettingsWindowInstance.DisplayColorControlInstance.ResetApplyGammaFlag();
-                // These flags are cleared only when no exception occurs. If something throws,
-                // bApplyInProgress stays true and the buttons below are not updated.
+                // These flags are cleared here, or in the catch block below if something throws,
+                // so the buttons below are always updated.
                 bCurrentSourceCUI = false;
                 bApplyInProgress = false;
             }
             catch (Exception )
             {
+                bCurrentSourceCUI = false;
+                bApplyInProgress = false;
             }
             if (!bApplyInProgress)
             {
