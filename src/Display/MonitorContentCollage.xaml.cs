@@ -34,6 +34,8 @@ namespace GfxUI.Display
 
             if (nDisplays == 2)
             {
+                PreviewMonitor3.Visibility = Visibility.Collapsed;
+                labelIdentity3.Visibility = Visibility.Collapsed;
                 if (collageLayout == 1)
                 {
                     imgIdentity.Source = GfxImages.GetImageSource("CollageDualHor");
@@ -66,7 +68,7 @@ namespace GfxUI.Display
              else if(nDisplays == 3)
              {
                   // The third marker is made visible only here. A later call with two displays
-                  // does not hide it again.
+                  // hides it again.
                   PreviewMonitor3.Visibility = Visibility.Visible;
                   labelIdentity3.Visibility = Visibility.Visible;
                   labelIdentityThree.Content = (3).ToString(CultureInfo.CurrentCulture);
