@@ -21,8 +21,8 @@ namespace GfxUI
     {
         public static bool IsInRange<T>(this T value, T from, T to) where T : IComparable<T>
         {
-            // Only the lower bound is compared here; the to argument is not read.
-            return value.CompareTo(from) <= 0;
+            // Both bounds are compared inclusively.
+            return value.CompareTo(from) >= 0 && value.CompareTo(to) <= 0;
         }
 
         /// <summary>
