@@ -1206,25 +1206,31 @@ namespace GfxUI.Options
                     {
                         if (pCurrConfigArgs.systemTopology.dwNumOfPaths != 0)
                         {
-                            // With several display paths, each path overwrites the result of the
-                            // one before. A hotkey supported on an early path can still be nulled
-                            // by a later path that does not support it, so the last path decides.
+                            // With several display paths, a hotkey is kept when any path
+                            // supports it, and it is counted once.
+                            bool bIsPathSupport = false;
                             for (uint uiPath = 0;
                                 uiPath < pCurrConfigArgs.systemTopology.dwNumOfPaths; uiPath++)
                             {
                                 if (hotKeySettings.GetIsHotkeySupported(uiCount,
                                     pCurrConfigArgs.systemTopology.pathInfo[uiPath].dwTargetId))
                                 {
-                                    suppHotKeySettings.HotKeys[uiCount] = hotKeySettings.HotKeys[uiCount];
-                                    uiSupportedCount++;
+                                    bIsPathSupport = true;
+                                    break;
                                 }
-                                else
-                                {
-                                    suppHotKeySettings.HotKeys[uiCount].StringID = null;
-                                    suppHotKeySettings.HotKeys[uiCount].CurrentActionID = null;
-                                    suppHotKeySettings.HotKeys[uiCount].DefaultActionID = null;
-                                    suppHotKeySettings.HotKeys[uiCount].ActionID = null;
-                                }
+                            }
+
+                            if (bIsPathSupport)
+                            {
+                                suppHotKeySettings.HotKeys[uiCount] = hotKeySettings.HotKeys[uiCount];
+                                uiSupportedCount++;
+                            }
+                            else
+                            {
+                                suppHotKeySettings.HotKeys[uiCount].StringID = null;
+                                suppHotKeySettings.HotKeys[uiCount].CurrentActionID = null;
+                                suppHotKeySettings.HotKeys[uiCount].DefaultActionID = null;
+                                suppHotKeySettings.HotKeys[uiCount].ActionID = null;
                             }
                         }
                         else
