@@ -70,6 +70,7 @@ namespace GfxUI.Power
             CreateHeaderMenu(isConnectedStandbyEnabled);
 
             InitializeUIControls();
+            Unloaded += (s, e) => UnregisterFromDPPE();
         }
 
         private void CreateHeaderMenu(bool isConnectedStandbyEnabled)
@@ -1220,8 +1221,12 @@ namespace GfxUI.Power
 
         public void UnregisterFromDPPE()
         {
-            // This releases only the notification registration. The window hook added in
-            // RegisterForDPPE stays in place.
+            // This releases the notification registration and the window hook added in
+            // RegisterForDPPE.
+            if (hWndSource != null)
+            {
+                hWndSource.RemoveHook(MessageProc);
+            }
             Win32API.DPPE.UnregisterPowerSettingNotification(hDPPEHandle);
         }
 
