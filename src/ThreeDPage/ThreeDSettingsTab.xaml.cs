@@ -1886,6 +1886,7 @@ namespace GfxUI.ThreeDPage
                 // file name that does not exist.
                 if (StrNoGame != strSelectedApplication)
                 {
+                    bool bPendingAdaptiveSyncStatus = d3DInfo.SelectedGlobalSettings.AdaptiveSyncStatus;
                     d3DInfo.Get3DInfo(strSelectedApplication);
                     d3DInfo.Backup3Dinfo(strSelectedApplication);
                     UpdateApplicationSettings();
@@ -1899,8 +1900,8 @@ namespace GfxUI.ThreeDPage
                     }
 
                     // Get3DInfo above reloads the global values too. These lines copy the global
-                    // choices the user has already made back from the radio buttons, so pending
-                    // global edits survive a change of application.
+                    // choices the user has already made back from the radio buttons and the held
+                    // adaptive sync value, so pending global edits survive a change of application.
                     if (radioButtonAIL.CurrentSelected().Equals(str3DEnable))
                     {
                         d3DInfo.SelectedGlobalSettings.ApplicationOptimalModeEnable = _CUI_D3D_AIL.CUI_D3D_AIL_ENABLE;
@@ -1910,7 +1911,7 @@ namespace GfxUI.ThreeDPage
                         d3DInfo.SelectedGlobalSettings.ApplicationOptimalModeEnable = _CUI_D3D_AIL.CUI_D3D_AIL_DISABLE;
                     }
 
-                    if (radioButtonAdaptiveSync.CurrentSelected().Equals(str3DEnable))
+                    if (bPendingAdaptiveSyncStatus)
                     {
                         d3DInfo.SelectedGlobalSettings.AdaptiveSyncStatus = true;
                     }
