@@ -1036,10 +1036,9 @@ namespace GfxUI
             {
                 if (GfxUI.DataHandler.Settings.IsCentennialApp())
                 {
-                    // new Uri("osk.exe") is a relative string without a scheme, and the Uri
-                    // constructor throws UriFormatException for it. The catch below absorbs that
-                    // exception.
-                    await Windows.System.Launcher.LaunchUriAsync(new Uri(cmdLine));
+                    // The command line is a program name rather than a URI, so it is started as a
+                    // process. The catch below absorbs any launch failure.
+                    await System.Threading.Tasks.Task.Run(() => Process.Start(cmdLine));
                 }
             }
             catch (Exception ex)
