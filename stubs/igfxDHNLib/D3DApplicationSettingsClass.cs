@@ -13,7 +13,6 @@ namespace igfxDHNLib
     /// </summary>
     public class D3DApplicationSettingsClass
     {
-        private const string NoGame = "NoGameAvailable";
         private const uint ScanComplete = 5942;
 
         private class Record
@@ -112,10 +111,6 @@ namespace igfxDHNLib
         public void Set(string exe)
         {
             string key = exe ?? "";
-            if (key == NoGame)
-            {
-                return;
-            }
             Record r = new Record();
             r.Anisotropic = AnisotropicFilteringValue;
             r.Cmaa = CMAAValue;

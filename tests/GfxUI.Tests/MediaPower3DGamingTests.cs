@@ -14,6 +14,8 @@ namespace GfxUI.Tests
         private const CUI_POWER_PLAN_ENUM Balanced = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_BALANCED;
         private const CUI_POWER_PLAN_ENUM MaxPerf = CUI_POWER_PLAN_ENUM.CUI_POWER_PLAN2_MAX_PERFORMANCE;
         private const uint DC = CUIExternalAPIs.CUI_POWER_DC, AC = CUIExternalAPIs.CUI_POWER_AC;
+        // The 3D page's placeholder row when no application is found.
+        private const string NoGame = "NoGameAvailable";
 
         // Power page load: the view's power state is chosen, then the settings are read.
         private static PowerInfo LoadPower(uint state)
@@ -324,9 +326,18 @@ namespace GfxUI.Tests
                 D3D read = new D3D();
                 Assert.Equal(flippedTess, read.SelectedGlobalSettings.AdaptiveTessellationValue);
                 Assert.Equal(flippedSync, read.SelectedGlobalSettings.AdaptiveSyncStatus);
+
+                // With the page's no-game row selected, Apply stores the global edits and no
+                // application profile under the row's placeholder name.
+                d3d.SelectedGlobalSettings.AdaptiveTessellationValue = original.SelectedGlobalSettings.AdaptiveTessellationValue;
+                d3d.Set3DInfo(string.Empty, NoGame);
+                read = new D3D();
+                Assert.Equal(original.SelectedGlobalSettings.AdaptiveTessellationValue, read.SelectedGlobalSettings.AdaptiveTessellationValue);
+                Assert.DoesNotContain(NoGame, read.GetApplicationExeListWithProfile());
             }
             finally
             {
+                original.SelAppSettings.DeleteAppProfile(NoGame);
                 original.SelAppSettings.Set(string.Empty);
                 original.SelectedGlobalSettings.Set();
             }
