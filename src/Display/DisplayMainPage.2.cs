@@ -770,7 +770,7 @@ namespace GfxUI.Display
                 isSelctionModified = true;
             }
 
-            if (_isValidConfigs == true)
+            if (_isValidConfigs == true && SupportedConfig.OpModeDeviceConfigMap.ContainsKey(_selectedConfig.systemTopology.dwOpMode))
             {
                 // If the driver supports every ordering of the available devices, any distinct
                 // choice is valid.
@@ -785,7 +785,9 @@ namespace GfxUI.Display
             }
 
             bool bCouldNotFindMatching = false;
-            List<igfxDHNLib.CUI_DEVICE_CONFIG> matchingConfigs = new List<igfxDHNLib.CUI_DEVICE_CONFIG>(SupportedConfig.OpModeDeviceConfigMap[_selectedConfig.systemTopology.dwOpMode]);
+            List<igfxDHNLib.CUI_DEVICE_CONFIG> matchingConfigs = SupportedConfig.OpModeDeviceConfigMap.ContainsKey(_selectedConfig.systemTopology.dwOpMode) ?
+                new List<igfxDHNLib.CUI_DEVICE_CONFIG>(SupportedConfig.OpModeDeviceConfigMap[_selectedConfig.systemTopology.dwOpMode]) :
+                new List<igfxDHNLib.CUI_DEVICE_CONFIG>();
 
             if (SupportedConfig.OpModeDeviceConfigMap.ContainsKey(_selectedConfig.systemTopology.dwOpMode))
             {
