@@ -26,21 +26,21 @@ namespace GfxUI.Converters
         {
 
             // A null parameter leaves operands empty, so operands[0] at the end throws.
-            string expression_7_8 = parameter as string;
+            string expression = parameter as string;
 
             List<double> operands = new List<double>();
 
-            if (null != expression_7_8)
+            if (null != expression)
             {
                 // In other cultures, each numeric token is rewritten through an invariant-culture
                 // parse and format before evaluation.
                 if (CultureInfo.CurrentCulture.Name != _englishCultureInfoName)
                 {
-                    ConvertNumbersInExpression(ref expression_7_8);
+                    ConvertNumbersInExpression(ref expression);
                 }
                 // The value is formatted invariantly so the later invariant parses read it back
                 // the same way, e.g. 2.5 stays "2.5" rather than "2,5".
-                expression_7_8 = expression_7_8.Replace("@VALUE", FormatOperand(System.Convert.ToString(value, CultureInfo.InvariantCulture)));
+                expression = expression.Replace("@VALUE", FormatOperand(System.Convert.ToString(value, CultureInfo.InvariantCulture)));
 
                 // Getting all the numbers provided in the expression
 
@@ -48,11 +48,11 @@ namespace GfxUI.Converters
                 {
                     // Returns false only when a token parses to NaN, in which case the converter
                     // yields 0.
-                    if (GetNumbersInExpression(expression_7_8, ref operands))
+                    if (GetNumbersInExpression(expression, ref operands))
                     {
                         // SUPPORTED OPERATORS in _operators.
                         // Start evaluating the expression fromindex 0
-                        EvaluateExpression(ref expression_7_8, ref operands, 0);
+                        EvaluateExpression(ref expression, ref operands, 0);
                     }
                     else
                     {
