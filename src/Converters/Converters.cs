@@ -56,7 +56,7 @@ namespace GfxUI.Converters
                     }
                     else
                     {
-                        return (object)0;
+                        return 0;
                     }
                 }
                 catch (Exception ex)

@@ -2119,7 +2119,7 @@ namespace GfxUI.Display
                                    value = _collageConfig.bezelValues[0].lMaxBezelX;
                                    textBoxBezel1.Text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);
                               }
-                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[0].lBezelX = System.Convert.ToInt32(value);
+                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[0].lBezelX = value;
                     }
                     else if (true == Utils.IsVerticalCollage(selectCollageconfig))
                     {
@@ -2128,7 +2128,7 @@ namespace GfxUI.Display
                                    value = _collageConfig.bezelValues[0].lMaxBezelY;
                                    textBoxBezel1.Text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);
                               }
-                         _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[0].lBezelY = System.Convert.ToInt32(value);
+                         _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[0].lBezelY = value;
                     }
                     // Unlike box 2, an edit here also enables Apply.
                     ActivateApplyButton();
@@ -2176,7 +2176,7 @@ namespace GfxUI.Display
                             value = _collageConfig.bezelValues[1].lMaxBezelX;
                             textBoxBezel2.Text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);
                         }
-                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[1].lBezelX = System.Convert.ToInt32(value);
+                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[1].lBezelX = value;
                     }
                     else if (true == Utils.IsVerticalCollage(selectCollageconfig))
                     {
@@ -2185,7 +2185,7 @@ namespace GfxUI.Display
                             value = _collageConfig.bezelValues[1].lMaxBezelY;
                             textBoxBezel2.Text = value.ToString(System.Globalization.CultureInfo.CurrentCulture);
                         }
-                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[1].lBezelY = System.Convert.ToInt32(value);
+                        _displayMainPageInstance._selectedConfig.systemTopology.collageConfig.bezelValues[1].lBezelY = value;
                     }
                 }
             }
