@@ -1349,10 +1349,9 @@ namespace GfxUI
         }
 
         /// <summary>
-        /// Despite the name, this returns true when the two configurations differ, and only
-        /// dwCollageOp is compared.
+        /// Returns true when the two configurations differ; only dwCollageOp is compared.
         /// </summary>
-        public static bool CompareCollageConfiguration(igfxDHNLib._CUI_COLLAGE_CONFIGURATION currentcollage, igfxDHNLib._CUI_COLLAGE_CONFIGURATION selectcollage)
+        public static bool IsCollageConfigurationChanged(igfxDHNLib._CUI_COLLAGE_CONFIGURATION currentcollage, igfxDHNLib._CUI_COLLAGE_CONFIGURATION selectcollage)
         {
             bool retVal = false;
             if (currentcollage.dwCollageOp != selectcollage.dwCollageOp)

@@ -1524,8 +1524,8 @@ namespace GfxUI.Display
         public void OnApply()
         {
 
-            // The selection is written only when this comparison succeeds.
-            if (Utils.CompareCollageConfiguration(this.currentCollageconfig, this.selectCollageconfig))
+            // The selection is written only when it differs from the applied configuration.
+            if (Utils.IsCollageConfigurationChanged(this.currentCollageconfig, this.selectCollageconfig))
             {
                 DataHandler.DisplayConfig.SetCollageConfiguration(ref selectCollageconfig);
                 this.currentCollageconfig.dwCollageOp = this.selectCollageconfig.dwCollageOp;

@@ -333,7 +333,7 @@ namespace GfxUI.Tests
                 selected.dwCollageDisplays = new uint[] { hdmi, dp, 0 };
                 selected.dwCollageLayout = 2;
                 selected.dwCollageOp = (uint)Utils.COLLAGE_OPERATION_ENABLE;
-                Assert.True(Utils.CompareCollageConfiguration(applied, selected));
+                Assert.True(Utils.IsCollageConfigurationChanged(applied, selected));
                 DisplayConfig.SetCollageConfiguration(ref selected);
 
                 CUI_TOPOLOGY collage = Current().systemTopology;
