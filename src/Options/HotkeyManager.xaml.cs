@@ -1204,33 +1204,20 @@ namespace GfxUI.Options
 
                     for (uint uiCount = 0; uiCount < MAX_HOTKEY_COUNT; uiCount++)
                     {
+                        bool bIsHotkeySupport = false;
                         if (pCurrConfigArgs.systemTopology.dwNumOfPaths != 0)
                         {
                             // With several display paths, a hotkey is kept when any path
                             // supports it, and it is counted once.
-                            bool bIsPathSupport = false;
                             for (uint uiPath = 0;
                                 uiPath < pCurrConfigArgs.systemTopology.dwNumOfPaths; uiPath++)
                             {
                                 if (hotKeySettings.GetIsHotkeySupported(uiCount,
                                     pCurrConfigArgs.systemTopology.pathInfo[uiPath].dwTargetId))
                                 {
-                                    bIsPathSupport = true;
+                                    bIsHotkeySupport = true;
                                     break;
                                 }
-                            }
-
-                            if (bIsPathSupport)
-                            {
-                                suppHotKeySettings.HotKeys[uiCount] = hotKeySettings.HotKeys[uiCount];
-                                uiSupportedCount++;
-                            }
-                            else
-                            {
-                                suppHotKeySettings.HotKeys[uiCount].StringID = null;
-                                suppHotKeySettings.HotKeys[uiCount].CurrentActionID = null;
-                                suppHotKeySettings.HotKeys[uiCount].DefaultActionID = null;
-                                suppHotKeySettings.HotKeys[uiCount].ActionID = null;
                             }
                         }
                         else
@@ -1239,8 +1226,6 @@ namespace GfxUI.Options
                             availableDisplayInfo = new CUI_AVAILABLE_DISPLAYS();
 
                             GfxUI.DataHandler.DisplayConfig.GetAvailableDevices(ref availableDisplayInfo);
-
-                            bool bIsHotkeySupport = false;
 
                             if (0 != availableDisplayInfo.dwTotalDisplays)
                             {
@@ -1258,19 +1243,19 @@ namespace GfxUI.Options
                             {
                                 bIsHotkeySupport = wndhkSettings.GetIsHotkeySupported(uiCount, 0);
                             }
+                        }
 
-                            if (bIsHotkeySupport)
-                            {
-                                suppHotKeySettings.HotKeys[uiCount] = hotKeySettings.HotKeys[uiCount];
-                                uiSupportedCount++;
-                            }
-                            else
-                            {
-                                suppHotKeySettings.HotKeys[uiCount].StringID = null;
-                                suppHotKeySettings.HotKeys[uiCount].CurrentActionID = null;
-                                suppHotKeySettings.HotKeys[uiCount].DefaultActionID = null;
-                                suppHotKeySettings.HotKeys[uiCount].ActionID = null;
-                            }
+                        if (bIsHotkeySupport)
+                        {
+                            suppHotKeySettings.HotKeys[uiCount] = hotKeySettings.HotKeys[uiCount];
+                            uiSupportedCount++;
+                        }
+                        else
+                        {
+                            suppHotKeySettings.HotKeys[uiCount].StringID = null;
+                            suppHotKeySettings.HotKeys[uiCount].CurrentActionID = null;
+                            suppHotKeySettings.HotKeys[uiCount].DefaultActionID = null;
+                            suppHotKeySettings.HotKeys[uiCount].ActionID = null;
                         }
                     }
                 }
