@@ -643,9 +643,8 @@ namespace GfxUI.DataHandler
         }
 
         /// <summary>
-        /// Reads EDID block 0. If the extension flag's low bit is set, it reads again with
-        /// dwEDIDBlock = 1 into a separate struct, so the returned data and bRet reflect the
-        /// base block.
+        /// Reads EDID block 0; the returned data and bRet reflect the base block. Extension
+        /// blocks are read by GetExtensionEdidInfo.
         /// </summary>
         public _CUI_EDID_INFO GetEdidInfo(uint devId, ref bool bRet)
         {
@@ -658,20 +657,6 @@ namespace GfxUI.DataHandler
                 // The driver reports failure through ErrorInfo rather than the return code, so
                 // bRet follows bErrorOccured only.
                 bRet = (pInfo.ErrorInfo.bErrorOccured == 1) ? false : true;
-
-                // to account for EDID extension blocks
-
-                int ExtensionFlag = pInfo.Edid.V1Data.ucEDID_ExtensionFlag & 0x01;
-                if (1 == ExtensionFlag)
-                {
-                    _CUI_EDID_INFO extInfo = new _CUI_EDID_INFO();
-                    extInfo.dwEDIDBlock = 1;
-
-                    result = IgfxDH.DataHandler.get_EDIDV1Data(devId, ref extInfo);
-
-                    bRet = (pInfo.ErrorInfo.bErrorOccured == 1) ? false : true;
-                }
-
             }
             catch
             {
