@@ -440,6 +440,7 @@ namespace GfxUI.DataHandler
             _CUI_COLOR_DEVICES colorDevices = new _CUI_COLOR_DEVICES();
             AllocateGammaLUT(ref colorDevices);
             colorDevices.Command = _CUI_COLOR_COMMAND.CUI_COLOR_CANCEL;
+            colorDevices.Device = new _CUI_COLOR_INFO[MAX_DISPLAYS];
             for (int i = 0; i < MAX_DISPLAYS; i++)
             {
                 colorDevices.ulDevices |= colorInfo[i].ulDeviceID;
@@ -452,6 +453,7 @@ namespace GfxUI.DataHandler
             _CUI_COLOR_DEVICES colorDevices = new _CUI_COLOR_DEVICES();
             AllocateGammaLUT(ref colorDevices);
             colorDevices.Command = _CUI_COLOR_COMMAND.CUI_COLOR_UPDATE_BACKUP;
+            colorDevices.Device = new _CUI_COLOR_INFO[MAX_DISPLAYS];
             SetColorDataToDH(0, ref colorDevices);
         }
 
@@ -460,9 +462,14 @@ namespace GfxUI.DataHandler
             _CUI_COLOR_DEVICES colorDevices = new _CUI_COLOR_DEVICES();
             AllocateGammaLUT(ref colorDevices);
             colorDevices.Command = _CUI_COLOR_COMMAND.CUI_COLOR_RELOAD;
+            for (int i = 0; i < MAX_DISPLAYS; i++)
+            {
+                colorDevices.ulDevices |= colorInfo[i].ulDeviceID;
+            }
             try
             {
                 IgfxDH.DataHandler.get_color(0, ref colorDevices);
+                colorInfo = colorDevices.Device;
             }
             catch (Exception)
             {

@@ -182,16 +182,25 @@ namespace GfxUI.Tests
             try
             {
                 DisplayColor.SetColorForAllDisplays(ref changed);
-                _CUI_COLOR_INFO[] applied = ReadColor();
+                _CUI_COLOR_INFO[] applied = (_CUI_COLOR_INFO[])original.Clone();
+                DisplayColor.ReloadColor(ref applied);
                 Assert.Equal(original[slot].Brightness.values.fCurrent + 10, applied[slot].Brightness.values.fCurrent);
                 Assert.Equal(original[slot].Saturation.fCurrent - 10, applied[slot].Saturation.fCurrent);
                 int panel = Array.FindIndex(original, c => c.ulDeviceID == DeviceOfType(CUI_DISPLAY_TYPE.CUI_GFX_DISPLAY));
                 Assert.Equal(original[panel].Brightness.values.fCurrent, applied[panel].Brightness.values.fCurrent);
                 Assert.Equal(0, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
+
+                // Cancel goes back to the backup; an updated backup holds the applied colour.
+                DisplayColor.CancelColor(ref changed);
+                Assert.Equal(original[slot].Brightness.values.fCurrent, ReadColor()[slot].Brightness.values.fCurrent);
+                DisplayColor.SetColorForAllDisplays(ref changed);
+                DisplayColor.UpdateBackupColor();
+                Assert.Equal(1, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
             }
             finally
             {
                 DisplayColor.SetColorForAllDisplays(ref original);
+                DisplayColor.UpdateBackupColor();
             }
             Assert.Equal(1, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
         }
