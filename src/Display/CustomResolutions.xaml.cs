@@ -879,13 +879,15 @@ namespace GfxUI.Display
                 int nModeIndex = 0;
                 string strSelectedItem = comboRemoveMode.SelectedItem as string;
 
-                // Loops until GetBasicAdvModeIndex returns -1 or the list is empty. Only the first
-                // match asks for confirmation, so after one "Yes", every later entry with the same
-                // text is removed without asking. A "No" sets the index to -1 and ends the loop.
+                // Loops until GetBasicAdvModeIndex returns -1, the list is empty or a pass removes
+                // nothing. Only the first match asks for confirmation, so after one "Yes", every
+                // later entry with the same text is removed without asking. A "No" sets the index
+                // to -1 and ends the loop.
                 while (-1 != nModeIndex)
                 {
                     if (comboRemoveMode.Items.Count != 0)
                     {
+                        int nModesBefore = basicadvModesList.Count;
                         // Each pass looks up the index again, because RemoveAdvorBasicMode
                         // rebuilds basicadvModesList, AddedModes and comboRemoveMode through
                         // ShowAllCustomModes.
@@ -929,6 +931,12 @@ namespace GfxUI.Display
 
                                 RemoveAdvorBasicMode(nModeIndex, Utils.CUI_FLAG_BASIC_MODE);
                             }
+                        }
+                        // A mode the driver kept, or a refresh that failed, leaves the list as it
+                        // was; looking again would find the same entry forever.
+                        if (basicadvModesList.Count == nModesBefore)
+                        {
+                            nModeIndex = -1;
                         }
                     }
 
