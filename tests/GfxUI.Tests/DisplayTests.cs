@@ -193,6 +193,7 @@ namespace GfxUI.Tests
                 // Cancel goes back to the backup; an updated backup holds the applied colour.
                 DisplayColor.CancelColor(ref changed);
                 Assert.Equal(original[slot].Brightness.values.fCurrent, ReadColor()[slot].Brightness.values.fCurrent);
+                Assert.Equal(1, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
                 DisplayColor.SetColorForAllDisplays(ref changed);
                 DisplayColor.UpdateBackupColor();
                 Assert.Equal(1, IgfxDH.DataHandler.IsBackupColorSameAsCurrentColor);
